@@ -1,0 +1,24 @@
+using UnityEngine;
+//Special scritp to give this particle system a little bit of life.
+public class EnergyPortalParticleScript : MonoBehaviour {
+	private Vector3 destinationPosition;
+	private float speed;
+
+	void Awake () {
+		// Current position is the target; the object is offset up to 60 units away and then eased
+		// back in at a random 2 to 6 rate.
+		destinationPosition=transform.position;
+		transform.position += new Vector3 (Random.Range(-60,60),Random.Range(-60,60));
+		speed = Random.Range(2f,6f);
+	}
+
+	void OnEnable () {
+		destinationPosition=transform.position;
+		transform.position += new Vector3 (Random.Range(-60,60),Random.Range(-60,60));
+		speed = Random.Range(2f,6f);
+	}
+
+	void Update () {
+		transform.position = Vector3.Lerp (transform.position, destinationPosition, Time.deltaTime * speed);
+	}
+}
