@@ -7,7 +7,9 @@ public class IAPUtil : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-
+        StoreEvents.OnMarketPurchase += onMarketPurchase;
+        StoreEvents.OnRestoreTransactionsFinished += OnTransactionsRestored;
+        SoomlaStore.Initialize(new IAPAsset());
     }
 
     public void OnTransactionsRestored(bool success)

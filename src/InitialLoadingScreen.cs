@@ -1,5 +1,4 @@
 using UnityEngine;
-using TheAmazingBound2.Utility;
 using SmartLocalization;
 
 public class InitialLoadingScreen : MonoBehaviour {

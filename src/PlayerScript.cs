@@ -358,6 +358,7 @@ public class PlayerScript : MonoBehaviour {
 				shield.SetActive (true);
 				hud.SetShield (currentShieldPoints);
 				shieldActive = true;
+				StartCoroutine (ShieldDecay ());
 		}
 
 	public void SpawnParticles(){

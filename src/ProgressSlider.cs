@@ -34,9 +34,6 @@ public class ProgressSlider : MonoBehaviour {
 			// range is 0 to 1.
 			float k = (float)manager.totalKills / (float)manager.goalKills;
 			slider.value = k;
-		}  else if ((manager.selectedMode == ChallengeManager.LevelMode.Standard)) {
-			float k = (float)manager.totalKills / (float)manager.goalKills;
-			slider.value = k;
 		} else if(manager.selectedMode == ChallengeManager.LevelMode.Survival || manager.selectedMode == ChallengeManager.LevelMode.PortalTouch || manager.selectedMode == ChallengeManager.LevelMode.BodyGuard){
 			// The fraction of time remaining; the bar shrinks as time runs out.
 			float k = manager.remainingTime / manager.goalTime;

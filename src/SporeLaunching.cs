@@ -31,8 +31,7 @@ public class SporeLaunching : MonoBehaviour {
 	}
 
 	void launchSpore() {
-
-
+		spore.Spawn (transform.position).GetComponent<Rigidbody2D> ().velocity = calculateVelocity ();
 	}
 
 	/// <summary>

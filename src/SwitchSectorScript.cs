@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Scenes;
+using static Scenes;
 using SmartLocalization;
 
 /// <summary>
