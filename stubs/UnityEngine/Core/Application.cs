@@ -78,6 +78,7 @@ namespace UnityEngine {
 	}
 
 	public static class Time {
+		// Scaled and unscaled seconds since the start, kept in double so waits compare exactly.
 		internal static double timeD, unscaledD;
 		internal static float m_delta = 1f / 30f, m_unscaledDelta = 1f / 30f;
 		internal static int m_frameCount;
@@ -99,7 +100,6 @@ namespace UnityEngine {
 		public static float deltaTime => m_delta;
 		public static float unscaledDeltaTime => m_unscaledDelta;
 		public static float time => (float)timeD;
-		public static float unscaledTime => (float)unscaledD;
 		public static int frameCount => m_frameCount;
 		// One physics step runs per frame, so the fixed step is the frame time.
 		public static float fixedDeltaTime => FrameTime;

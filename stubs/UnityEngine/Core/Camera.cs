@@ -6,7 +6,6 @@ namespace UnityEngine {
 		public bool orthographic = true;
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 		public Color backgroundColor = new Color(0.192156866f, 0.3019608f, 0.474509805f, 0f);
 
@@ -21,8 +20,6 @@ namespace UnityEngine {
 
 		public float aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
 		public Rect pixelRect => new Rect(0, 0, Screen.width, Screen.height);
-		public int pixelWidth => Screen.width;
-		public int pixelHeight => Screen.height;
 
 		// Half the view height at a distance in front of the camera.
 		float HalfHeight(float depth) => orthographic ? orthographicSize : Math.Abs(depth) * (float)Math.Tan(fieldOfView * Math.PI / 360.0);

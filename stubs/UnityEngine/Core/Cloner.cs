@@ -11,7 +11,8 @@ namespace UnityEngine {
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 		static readonly MethodInfo memberwise = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
-		internal static Object Instantiate(Object original, Vector3? pos, Quaternion? rot, Transform parent, bool worldSpace) {
+		// The copy is a root object: at pos/rot when given, else where the original is in the world.
+		internal static Object Instantiate(Object original, Vector3? pos, Quaternion rot) {
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original as GameObject ?? (original as Component)?.m_go;
 			if (src == null) {
@@ -23,11 +24,10 @@ namespace UnityEngine {
 			var map = new Dictionary<Object, Object>();
 			Runtime.BeginDefer();
 			try {
-				GameObject root = CopyTree(src, parent, map);
+				GameObject root = CopyTree(src, null, map);
 				root.m_name = src.name + "(Clone)";
-				Transform t = root.m_tr;
-				if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
-				else if (parent == null || worldSpace) { t.position = src.m_tr.position; t.rotation = src.m_tr.rotation; }
+				root.m_tr.m_lp = pos ?? src.m_tr.position;
+				root.m_tr.m_lr = pos.HasValue ? rot : src.m_tr.rotation;
 				foreach (var pair in map)
 					if (pair.Key is Component from) {
 						var to = (Component)pair.Value;
@@ -61,7 +61,7 @@ namespace UnityEngine {
 			for (Type b = t; b != null && b != typeof(object) && b != typeof(Object) && b != typeof(Component) && b != typeof(Behaviour)
 				&& b != typeof(MonoBehaviour) && b != typeof(Transform); b = b.BaseType)
 				foreach (FieldInfo f in b.GetFields(flags)) {
-					if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 					if (b.Assembly != engine && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))) continue;
 					list.Add(f);
 				}

@@ -47,18 +47,15 @@ namespace UnityEngine {
 		public void CancelInvoke() => Scheduler.CancelInvoke(this, null);
 		public void CancelInvoke(string methodName) => Scheduler.CancelInvoke(this, methodName);
 		public bool IsInvoking(string methodName) => Scheduler.IsInvoking(this, methodName);
-		public bool IsInvoking() => Scheduler.IsInvoking(this, null);
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Scheduler.Start(this, routine, null);
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-		public Coroutine StartCoroutine(string methodName, object value) {
-			var m = Runtime.FindMethod(GetType(), methodName, value);
-			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) {
+		public Coroutine StartCoroutine(string methodName) {
+			var m = Runtime.FindMethod(GetType(), methodName, null);
+			if (m == null || m.GetParameters().Length > 0 || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) {
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-			return Scheduler.Start(this, routine, methodName);
+			return Scheduler.Start(this, (IEnumerator)m.Invoke(this, null), methodName);
 		}
 		public void StopCoroutine(IEnumerator routine) => Scheduler.Stop(this, c => ReferenceEquals(c.root, routine));
 		public void StopCoroutine(Coroutine routine) => Scheduler.Stop(this, c => ReferenceEquals(c, routine));

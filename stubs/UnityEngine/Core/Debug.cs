@@ -10,22 +10,16 @@ namespace UnityEngine {
 		}
 
 		public static void Log(object message) => Write("", message, "", LogType.Log);
-		public static void Log(object message, Object context) => Log(message);
 		public static void LogWarning(object message) => Write("Warning: ", message, "", LogType.Warning);
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Write("Error: ", message, "", LogType.Error);
-		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogException(Exception exception) {
 			string at = exception.StackTrace?.Split('\n')[0].Trim() ?? "";
 			Write("Exception: ", exception.GetType().Name + ": " + exception.Message + (at.Length > 0 ? " (" + at + ")" : ""), exception.StackTrace ?? "", LogType.Exception);
 		}
 
 		// Lines drawn in the editor's scene view; there is no view here.
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 	}
 }

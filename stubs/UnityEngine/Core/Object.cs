@@ -27,15 +27,10 @@ namespace UnityEngine {
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public static implicit operator bool(Object o) => (object)o != null && !o.destroyed;
 
-		public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, null, null, false);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, position, rotation, null, false);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Instantiate(original, position, rotation, parent, false);
-		public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, null, null, parent, false);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Instantiate(original, null, null, parent, instantiateInWorldSpace);
+		public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, Quaternion.identity);
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, position, rotation);
 		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
 
 		public static void Destroy(Object obj) => Runtime.Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) => Runtime.Destroy(obj, t);

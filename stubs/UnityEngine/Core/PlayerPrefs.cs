@@ -48,8 +48,7 @@ namespace UnityEngine {
 		public static void SetString(string key, string value) => Put(key, 's', value ?? "");
 		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) => int.TryParse(Get(key, 'i'), NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : defaultValue;
-		public static float GetFloat(string key) => GetFloat(key, 0f);
-		public static float GetFloat(string key, float defaultValue) => float.TryParse(Get(key, 'f'), NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : defaultValue;
+		public static float GetFloat(string key) => float.TryParse(Get(key, 'f'), NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : 0f;
 		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string defaultValue) => Get(key, 's') ?? defaultValue;
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);

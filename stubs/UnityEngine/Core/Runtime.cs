@@ -105,7 +105,7 @@ namespace UnityEngine {
 					foreach (Type r in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
 						if (r != null && go.GetComponent(r) == null) Add(go, r, true);
 			Transform old = go.m_tr;
-			if (old != null && typeof(Transform).IsAssignableFrom(t) && old.GetType() == t) return old;
+			if (old != null && t.IsInstanceOfType(old)) return old;
 			var c = (Component)Activator.CreateInstance(t, true);
 			c.m_go = go;
 			c.msgs = MessagesOf(t);

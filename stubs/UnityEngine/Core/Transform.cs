@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable {
 		internal Transform m_parent;
 		internal readonly List<Transform> m_children = new List<Transform>();
@@ -38,29 +36,18 @@ namespace UnityEngine {
 		public Vector3 up => rotation * Vector3.up;
 		public Vector3 forward => rotation * Vector3.forward;
 
-		public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-		public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : rotation * translation;
-		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-		public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-		public void Rotate(Vector3 eulers, Space relativeTo) {
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) m_lr = m_lr * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-		public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-		public void Rotate(Vector3 axis, float angle, Space relativeTo) {
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			if (relativeTo == Space.Self) m_lr = m_lr * q;
-			else rotation = q * rotation;
-		}
+		// In the object's own axes (Unity's default Space.Self).
+		public void Translate(Vector3 translation) => position += rotation * translation;
+		public void Rotate(Vector3 eulers) => m_lr = m_lr * Quaternion.Euler(eulers);
+		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
+		public void Rotate(Vector3 axis, float angle) => m_lr = m_lr * Quaternion.AngleAxis(angle, axis);
 
 		public Transform parent { get => m_parent; set => SetParent(value, true); }
 		public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
 		public int childCount => m_children.Count;
 		public Transform GetChild(int index) => m_children[index];
 		public IEnumerator GetEnumerator() => m_children.ToArray().GetEnumerator();
-		public bool IsChildOf(Transform p) {
+		internal bool IsChildOf(Transform p) {
 			for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true;
 			return false;
 		}

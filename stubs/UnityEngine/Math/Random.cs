@@ -4,9 +4,8 @@ namespace UnityEngine {
 		static System.Random rng = new System.Random();
 
 		public static void InitState(int seed) => rng = new System.Random(seed);
-		// A float in [0, 1], both ends included, as Unity's Random.value.
-		public static float value => rng.Next(0x1000001) / (float)0x1000000;
-		public static float Range(float min, float max) => min + (max - min) * value;
+		// Both ends included, as in Unity.
+		public static float Range(float min, float max) => min + (max - min) * (rng.Next(0x1000001) / (float)0x1000000);
 		public static int Range(int min, int max) {
 			if (min == max) return min;
 			return min < max ? min + rng.Next(max - min) : max + 1 + rng.Next(min - max);

@@ -25,10 +25,6 @@ namespace UnityEngine {
 		public float xMax { get => Math.Max(m_x, m_x + m_w); set => m_w = value - m_x; }
 		public float yMax { get => Math.Max(m_y, m_y + m_h); set => m_h = value - m_y; }
 
-		public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-		public bool Contains(Vector3 p) => Contains((Vector2)p);
-		public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
-
 		public static bool operator ==(Rect a, Rect b) => a.m_x == b.m_x && a.m_y == b.m_y && a.m_w == b.m_w && a.m_h == b.m_h;
 		public static bool operator !=(Rect a, Rect b) => !(a == b);
 		public bool Equals(Rect o) => this == o;
@@ -44,25 +40,10 @@ namespace UnityEngine {
 		public Bounds(Vector3 center, Vector3 size) { m_center = center; m_extents = size * 0.5f; }
 
 		public Vector3 center { get => m_center; set => m_center = value; }
-		public Vector3 extents { get => m_extents; set => m_extents = value; }
+		public Vector3 extents => m_extents;
 		public Vector3 size { get => m_extents * 2f; set => m_extents = value * 0.5f; }
-		public Vector3 min { get => m_center - m_extents; set => SetMinMax(value, max); }
-		public Vector3 max { get => m_center + m_extents; set => SetMinMax(min, value); }
-
-		public void SetMinMax(Vector3 min, Vector3 max) { m_extents = (max - min) * 0.5f; m_center = min + m_extents; }
-		public void Expand(float amount) => m_extents += new Vector3(amount, amount, amount) * 0.5f;
-		public void Encapsulate(Vector3 p) {
-			Vector3 lo = min, hi = max;
-			SetMinMax(new Vector3(Math.Min(lo.x, p.x), Math.Min(lo.y, p.y), Math.Min(lo.z, p.z)), new Vector3(Math.Max(hi.x, p.x), Math.Max(hi.y, p.y), Math.Max(hi.z, p.z)));
-		}
-		public bool Contains(Vector3 p) {
-			Vector3 lo = min, hi = max;
-			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-		}
-		public bool Intersects(Bounds o) {
-			Vector3 lo = min, hi = max, olo = o.min, ohi = o.max;
-			return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
-		}
+		public Vector3 min => m_center - m_extents;
+		public Vector3 max => m_center + m_extents;
 
 		public static bool operator ==(Bounds a, Bounds b) => a.m_center == b.m_center && a.m_extents == b.m_extents;
 		public static bool operator !=(Bounds a, Bounds b) => !(a == b);

@@ -14,16 +14,10 @@ namespace UnityEngine {
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public static Vector3 up => new Vector3(0, 1, 0);
 		public static Vector3 down => new Vector3(0, -1, 0);
-		public static Vector3 left => new Vector3(-1, 0, 0);
 		public static Vector3 right => new Vector3(1, 0, 0);
 		public static Vector3 forward => new Vector3(0, 0, 1);
 		public static Vector3 back => new Vector3(0, 0, -1);
 
-		public float this[int i] {
-			get => i == 0 ? x : i == 1 ? y : i == 2 ? z : throw new IndexOutOfRangeException("Invalid Vector3 index!");
-			set { if (i == 0) x = value; else if (i == 1) y = value; else if (i == 2) z = value; else throw new IndexOutOfRangeException("Invalid Vector3 index!"); }
-		}
-		public void Set(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 		public Vector3 normalized { get { var v = this; v.Normalize(); return v; } }
@@ -32,16 +26,10 @@ namespace UnityEngine {
 			this = m > 1E-05f ? this / m : zero;
 		}
 
-		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-		public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta) {
-			Vector3 d = target - current;
-			float m = d.magnitude;
-			return m <= maxDelta || m == 0f ? target : current + d / m * maxDelta;
+		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) {
+			t = Mathf.Clamp01(t);
+			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
