@@ -104,15 +104,13 @@ public static class GameScenes {
 	public static void BuildIntro () {
 		Add<LoadPreviousSettings>(Obj("Settings"));
 		Add<AudioManager>(Obj("AudioManager"));
-		Add<ChangeLanguage>(Obj("Language"), c => c.textReciver = Label("LanguageName", UI("LanguageButton")));
+		Add<ChangeLanguage>(Obj("Language"), c => c.textReciver = Label("LanguageName", null));
 		Add<InitialLoadingScreen>(Obj("InitialLoadingScreen"));
 	}
 
 	public static void BuildMainMenu () {
 		Add<LevelChoosersCleanup>(Obj("LevelChoosersCleanup"));
-		GameObject play = UI("PlayButton");
-		Add<Button>(play);
-		Add<MMPlayButton>(play);
+		Add<MMPlayButton>(UI("PlayButton"));
 		GameObject loading = UI("LoadingScreen");
 		Add<LoadingScreen>(loading, l => l.description = Label("Description", UI("LoadingPanel", loading)));
 	}
@@ -136,8 +134,6 @@ public static class GameScenes {
 			s.LockedSector = "Sector.Locked.Title";
 			s.LockedDescription = "Sector.Locked.Description";
 		});
-		GameObject go = UI("GoButton", panel);
-		Add<Button>(go);
 	}
 
 	public static void BuildLevelSelection () {
@@ -184,7 +180,7 @@ public static class GameScenes {
 		}
 		GameObject blood = Obj("BloodPool");
 		ParticleSystem ps = Add<ParticleSystem>(blood);
-		Add<BloodPool>(blood, b => { b.bloodPS = ps; b.orb = Orb; b.particleType = Effects["Blood"]; });
+		Add<BloodPool>(blood, b => { b.bloodPS = ps; b.orb = Orb; });
 
 		GameObject inGame = UI("InGameUI");
 		Add<Canvas>(inGame);
@@ -205,7 +201,7 @@ public static class GameScenes {
 		GameObject progress = UI("ProgressSlider", hud);
 		Add<Slider>(progress, s => { s.minValue = 0f; s.maxValue = 1f; });
 		Add<ProgressSlider>(progress);
-		Add<Button>(UI("PauseButton", hud));
+		UI("PauseButton", hud);
 
 		GameObject briefCanvas = UI("PanelBrief");
 		Add<Canvas>(briefCanvas);
@@ -224,21 +220,16 @@ public static class GameScenes {
 		Add<EndPanel>(end);
 		GameObject buttons = UI("ButtonsPanel", end);
 		Add<HorizontalLayoutGroup>(buttons);
-		Add<Button>(UI("RetryButton", buttons));
-		GameObject next = UI("NextButton", buttons);
-		Add<Button>(next);
-		Add<NextLevel>(next);
-		foreach (string name in new[] { "ChallengesButton", "MenuButton" }) {
-			GameObject b = UI(name, buttons);
-			Add<Button>(b);
-			Add<CheckLevelMode>(b);
-		}
+		UI("RetryButton", buttons);
+		Add<NextLevel>(UI("NextButton", buttons));
+		Add<CheckLevelMode>(UI("ChallengesButton", buttons));
+		Add<CheckLevelMode>(UI("MenuButton", buttons));
 
 		GameObject pause = UI("PausePanel");
 		Add<Animator>(pause);
 		Add<PausePanel>(pause);
 		Add<MissionBriefPause>(Label("BriefText", pause).gameObject);
-		Add<Button>(UI("ResumeButton", UI("ButtonsPanel", pause)));
+		UI("ResumeButton", UI("ButtonsPanel", pause));
 
 		GameObject unlock = UI("UnlockPanel");
 		Add<Image>(UI("Picture", UI("Slot", UI("StripPanel", unlock))));
@@ -254,9 +245,9 @@ public static class GameScenes {
 	static void MakePrefabs () {
 		Characters.Clear();
 		Effects.Clear();
-		foreach (string fx in new[] { "JumpDust", "DoubleJumpDust", "LandingDust", "TeleportDust", "Explosion", "Blast", "Impact", "Blood",
+		foreach (string fx in new[] { "JumpDust", "DoubleJumpDust", "LandingDust", "TeleportDust", "Explosion", "Blast", "Impact",
 				"CapsuleFlash", "EnemyTeleport", "PlayerTeleport" })
-			Effects[fx] = Effect(fx, 0.5f);
+			Effects[fx] = Effect(fx);
 		Bullet = Prefab("Bullet", "PlayerAmmo", 0, 6, 4);
 		Box(Bullet, 6, 4, true);
 		Add<Rigidbody2D>(Bullet, r => r.gravityScale = 0f);
@@ -267,7 +258,6 @@ public static class GameScenes {
 
 		Capsule = Prefab("WeaponCapsule", null, 0, 12, 12);
 		Box(Capsule, 12, 12, true);
-		Add<Animator>(Capsule);
 		Add<WeaponPickup>(Capsule, p => p.timeToLive = 8f);
 		Engine.MakePrefab(Capsule);
 		WeaponSpawnerPrefab = Prefab("WeaponSpawner");
@@ -327,7 +317,7 @@ public static class GameScenes {
 		Level = MakeLevel();
 	}
 
-	static GameObject Weapon (string name, float cadence, int ammo, string displayName) {
+	public static GameObject Weapon (string name, float cadence, int ammo, string displayName) {
 		GameObject weapon = Prefab(name, null, 0, 12, 6);
 		Box(weapon, 12, 6, true);
 		Add<WeaponOptions>(weapon, o => { o.firingCadence = cadence; o.maxAmmo = ammo; o.currentAmmo = ammo; o.recoil = 10f; o.displayName = displayName; });
@@ -336,7 +326,7 @@ public static class GameScenes {
 		return Engine.MakePrefab(weapon);
 	}
 
-	static GameObject Character (string name, GameObject shield, GameObject teleport, GameObject spiral, GameObject deathParticle) {
+	public static GameObject Character (string name, GameObject shield, GameObject teleport, GameObject spiral, GameObject deathParticle) {
 		GameObject player = Prefab(name, "Player", PlayerLayer, 16, 24);
 		Box(player, 16, 24, true);
 		Add<Rigidbody2D>(player, r => r.isKinematic = true);
@@ -416,13 +406,13 @@ public static class GameScenes {
 		return Engine.MakePrefab(level);
 	}
 
-	static void Wall (GameObject level, string name, float x, float y, float w, float h) {
+	public static void Wall (GameObject level, string name, float x, float y, float w, float h) {
 		GameObject wall = Obj(name, level, "Wall", GroundLayer, x * TileSize, y * TileSize);
 		Box(wall, w * TileSize, h * TileSize, false);
 	}
 
 	/// <summary>A short-lived effect: a sprite that goes back to its pool (or away) after ttl seconds.</summary>
-	static GameObject Effect (string name, float ttl) {
+	public static GameObject Effect (string name, float ttl = 0.5f) {
 		GameObject fx = Prefab(name, null, 0, 8, 8);
 		Add<RecycleScript>(fx, r => { r.autoCall = true; r.ttl = ttl; });
 		return Engine.MakePrefab(fx);
@@ -430,14 +420,14 @@ public static class GameScenes {
 
 	// ---- Building blocks ----
 
-	static GameObject Prefab (string name, string tag = null, int layer = 0, int w = 0, int h = 0) {
+	public static GameObject Prefab (string name, string tag = null, int layer = 0, int w = 0, int h = 0) {
 		GameObject go = Obj(name, null, tag, layer);
 		if (w > 0)
 			Add<SpriteRenderer>(go, r => r.sprite = Blank(w, h));
 		return go;
 	}
 
-	static GameObject Obj (string name, GameObject parent = null, string tag = null, int layer = 0, float x = 0f, float y = 0f) {
+	public static GameObject Obj (string name, GameObject parent = null, string tag = null, int layer = 0, float x = 0f, float y = 0f) {
 		GameObject go = new GameObject(name);
 		if (tag != null)
 			go.tag = tag;
@@ -448,7 +438,7 @@ public static class GameScenes {
 		return go;
 	}
 
-	static GameObject UI (string name, GameObject parent = null, string tag = null) {
+	public static GameObject UI (string name, GameObject parent = null, string tag = null) {
 		GameObject go = new GameObject(name, typeof(RectTransform));
 		if (tag != null)
 			go.tag = tag;
@@ -457,15 +447,15 @@ public static class GameScenes {
 		return go;
 	}
 
-	static Text Label (string name, GameObject parent) {
+	public static Text Label (string name, GameObject parent) {
 		return Add<Text>(UI(name, parent));
 	}
 
-	static void Box (GameObject go, float w, float h, bool trigger) {
+	public static void Box (GameObject go, float w, float h, bool trigger) {
 		Add<BoxCollider2D>(go, b => { b.size = new Vector2(w, h); b.isTrigger = trigger; });
 	}
 
-	static T Add<T> (GameObject go, Action<T> set = null) where T : Component {
+	public static T Add<T> (GameObject go, Action<T> set = null) where T : Component {
 		T c = go.AddComponent<T>();
 		if (set != null)
 			set(c);

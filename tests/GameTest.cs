@@ -16,6 +16,7 @@ public abstract class GameTest : IDisposable {
 	protected GameTest () {
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
 		Engine.Reset();
+		UnityEngine.Random.InitState(1);
 		GameScenes.Register();
 	}
 
