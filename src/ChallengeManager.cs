@@ -356,7 +356,7 @@ public class ChallengeManager : MonoBehaviour {
 			if(selectedMode == LevelMode.TimeLimit){
 				remainingTime -= Time.deltaTime;
 				//We reached the goal...
-				if(totalKills == goalKills && remainingTime > 0f){
+				if(totalKills >= goalKills && remainingTime > 0f){
 					Debug.Log("Level completed!");
 					setFinishedState(ChallengeResult.cleared);
 					finishText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("InGame.MissionCompleted");

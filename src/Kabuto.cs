@@ -150,6 +150,7 @@ public class Kabuto : MonoBehaviour {
   }
   public void StartLogic()
   {
+    isWalking = true;
     StartCoroutine(WalkState());
   }
   IEnumerator WalkState()

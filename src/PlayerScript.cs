@@ -253,6 +253,9 @@ public class PlayerScript : MonoBehaviour {
 				playerDust.GenerateLandJump(transform.position);
 			} else {
 				playerDust.GenerateDoubleJump(transform.position);
+				// Only jumps in the air count, so with maxJumps 1 one further jump is allowed after
+				// a walk-off or a ground jump.
+				jumpsLeft++;
 			}
 			if (jumpSound != null) {
 					AudioManager.instance.PlaySound (jumpSound);
@@ -261,9 +264,6 @@ public class PlayerScript : MonoBehaviour {
 			// about 12.25 units per second.
 			_velocity.y = Mathf.Sqrt( 2f * jumpHeight * -gravity );
 			_animator.Play(Animator.StringToHash(CharacterName + "_Jump"));
-			// Any jump off the ground counts, so with maxJumps 1 one further jump is allowed after
-			// a walk-off or a ground jump.
-			jumpsLeft++;
 		}
 	}
 

@@ -63,6 +63,11 @@ public class UINavigationChecker : MonoBehaviour {
 		InputManager.OnDeviceAttached += OnDeviceAttached;
 	}
 
+	void OnDestroy(){
+		InputManager.OnDeviceDetached -= OnDeviceDetached;
+		InputManager.OnDeviceAttached -= OnDeviceAttached;
+	}
+
 	private void OnDeviceDetached(InputDevice device)
 	{
 		// Only reacts once the last device is gone; other detaches keep the gamepad module.
