@@ -87,8 +87,6 @@ namespace SmartLocalization {
 
 		public string GetSupportedSystemLanguageCode() => GetSupportedSystemLanguage()?.languageCode;
 
-		public void ChangeLanguage(SmartCultureInfo cultureInfo) => ChangeLanguage(cultureInfo?.languageCode);
-
 		public void ChangeLanguage(string languageCode) {
 			var culture = Find(languageCode);
 			if (culture == null) {

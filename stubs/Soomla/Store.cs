@@ -6,11 +6,8 @@ using UnityEngine;
 
 namespace Soomla.Store {
 	public interface IStoreAssets {
-		int GetVersion();
-		VirtualCurrency[] GetCurrencies();
 		VirtualGood[] GetGoods();
 		VirtualCurrencyPack[] GetCurrencyPacks();
-		VirtualCategory[] GetCategories();
 	}
 
 	public abstract class VirtualItem {
@@ -56,11 +53,7 @@ namespace Soomla.Store {
 			: base(name, description, itemId, purchaseType) { CurrencyAmount = currencyAmount; CurrencyItemId = currencyItemId; }
 	}
 
-	public class VirtualCategory {
-		public string Name;
-		public List<string> GoodItemIds;
-		public VirtualCategory(string name, List<string> goodItemIds) { Name = name; GoodItemIds = goodItemIds; }
-	}
+	public class VirtualCategory { }
 
 	public static class StoreEvents {
 		public static event Action<PurchasableVirtualItem, string, Dictionary<string, string>> OnMarketPurchase;

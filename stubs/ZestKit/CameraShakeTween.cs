@@ -13,11 +13,6 @@ namespace Prime31.ZestKit {
 			TweenRunner.Add(this);
 		}
 
-		public void stop() {
-			isRunning = false;
-			TweenRunner.Remove(this);
-		}
-
 		// Returns true once the tween has finished.
 		protected internal abstract bool tick();
 
@@ -82,8 +77,6 @@ namespace Prime31.ZestKit {
 			}
 			tweens.Add(tween);
 		}
-
-		internal static void Remove(AbstractGoTween tween) { tweens.Remove(tween); }
 
 		void Update() {
 			foreach (var t in tweens.ToArray()) {

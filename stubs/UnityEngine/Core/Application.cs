@@ -101,8 +101,6 @@ namespace UnityEngine {
 		public static float unscaledDeltaTime => m_unscaledDelta;
 		public static float time => (float)timeD;
 		public static int frameCount => m_frameCount;
-		// One physics step runs per frame, so the fixed step is the frame time.
-		public static float fixedDeltaTime => FrameTime;
 		public static float timeScale {
 			get => m_scale;
 			set { if (value < 0f) Debug.LogError("Time.timeScale is out of range. Needs to be between 0 and 100."); else m_scale = value; }
@@ -121,12 +119,5 @@ namespace UnityEngine {
 }
 
 namespace UnityEngine.SceneManagement {
-	public struct Scene {
-		public int buildIndex { get; internal set; }
-	}
-
-	public static class SceneManager {
-		public static Scene GetActiveScene() => new Scene { buildIndex = Application.loadedLevel };
-		public static void LoadScene(int sceneBuildIndex) => SceneLoader.Queue(sceneBuildIndex);
-	}
+	public static class SceneManager { }
 }

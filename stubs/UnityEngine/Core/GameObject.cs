@@ -11,7 +11,6 @@ namespace UnityEngine {
 		internal bool m_active = true, prefab, keepOnLoad;
 		string m_tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) {
 			m_name = name ?? "";
 			Runtime.Register(this);
@@ -69,7 +68,6 @@ namespace UnityEngine {
 			Collect(m_tr, list, includeInactive, true);
 			return list.Count > 0 ? list[0] : default;
 		}
-		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) {
 			var list = new List<T>();
 			Collect(m_tr, list, includeInactive, false);
@@ -89,9 +87,6 @@ namespace UnityEngine {
 			return default;
 		}
 
-		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) {
 			if (!activeInHierarchy) return;
 			bool received = false;
@@ -121,7 +116,6 @@ namespace UnityEngine {
 			foreach (GameObject go in Runtime.LiveObjects()) if (go.m_tag == tag) return go;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 		public static GameObject[] FindGameObjectsWithTag(string tag) {
 			var list = new List<GameObject>();
 			foreach (GameObject go in Runtime.LiveObjects()) if (go.m_tag == tag) list.Add(go);

@@ -35,7 +35,6 @@ namespace UnityEngine {
 		public static void Destroy(Object obj) => Runtime.Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) => Runtime.Destroy(obj, t);
 		public static void DestroyImmediate(Object obj) => Runtime.DestroyNow(obj);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Runtime.DestroyNow(obj, allowDestroyingAssets);
 		public static void DontDestroyOnLoad(Object target) {
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			if (go == null) return;
@@ -48,7 +47,6 @@ namespace UnityEngine {
 			return null;
 		}
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static Object[] FindObjectsOfType(Type type) => new List<Object>(Runtime.LiveObjectsOfType(type)).ToArray();
 		public static T[] FindObjectsOfType<T>() where T : Object {
 			var list = new List<T>();
 			foreach (Object o in Runtime.LiveObjectsOfType(typeof(T))) list.Add((T)o);

@@ -30,11 +30,8 @@ namespace UnityEngine {
 	public class TextAsset : Object {
 		readonly byte[] m_bytes;
 
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes) { m_bytes = bytes; }
 
-		public byte[] bytes => (byte[])m_bytes.Clone();
 		public string text {
 			get {
 				var s = Encoding.UTF8.GetString(m_bytes);
@@ -44,8 +41,5 @@ namespace UnityEngine {
 		public override string ToString() => text;
 	}
 
-	public class ScriptableObject : Object {
-		public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-	}
+	public class ScriptableObject : Object { }
 }

@@ -10,9 +10,7 @@ namespace UnityEngine {
 		internal Quaternion m_lr = Quaternion.identity;
 
 		public Vector3 localPosition { get => m_lp; set => m_lp = value; }
-		public Quaternion localRotation { get => m_lr; set => m_lr = value; }
 		public Vector3 localScale { get => m_ls; set => m_ls = value; }
-		public Vector3 localEulerAngles { get => m_lr.eulerAngles; set => m_lr = Quaternion.Euler(value); }
 		public Vector3 position {
 			get => m_parent == null ? m_lp : m_parent.position + Vector3.Scale(m_parent.lossyScale, m_lp);
 			set {
@@ -32,9 +30,6 @@ namespace UnityEngine {
 		}
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => m_parent == null ? m_ls : Vector3.Scale(m_parent.lossyScale, m_ls);
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
-		public Vector3 forward => rotation * Vector3.forward;
 
 		// In the object's own axes (Unity's default Space.Self).
 		public void Translate(Vector3 translation) => position += rotation * translation;
@@ -52,7 +47,6 @@ namespace UnityEngine {
 			return false;
 		}
 
-		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays) {
 			if ((object)p != null && p.destroyed) p = null;
 			if (p == m_parent) return;

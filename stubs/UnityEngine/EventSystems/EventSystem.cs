@@ -18,7 +18,6 @@ namespace UnityEngine.EventSystems {
 		public GameObject firstSelectedGameObject { get => m_FirstSelected; set => m_FirstSelected = value; }
 		public GameObject currentSelectedGameObject => m_CurrentSelected;
 		public bool sendNavigationEvents { get; set; } = true;
-		public BaseInputModule currentInputModule => m_Module;
 		public void SetSelectedGameObject(GameObject selected) => m_CurrentSelected = selected;
 
 		void OnEnable() => systems.Add(this);

@@ -6,7 +6,6 @@ namespace UnityEngine {
 	public struct LayerMask {
 		int m_Mask;
 
-		public int value { get => m_Mask; set => m_Mask = value; }
 		public static implicit operator int(LayerMask m) => m.m_Mask;
 		public static implicit operator LayerMask(int v) => new LayerMask { m_Mask = v };
 		public override string ToString() => m_Mask.ToString();

@@ -59,9 +59,6 @@ namespace UnityEngine {
 				(xy + wz) * v.x + (1 - (xx + zz)) * v.y + (yz - wx) * v.z,
 				(xz - wy) * v.x + (yz + wx) * v.y + (1 - (xx + yy)) * v.z);
 		}
-		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-		public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-		public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 
 		public bool Equals(Quaternion o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);
 		public override bool Equals(object o) => o is Quaternion q && Equals(q);

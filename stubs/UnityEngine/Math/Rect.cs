@@ -8,14 +8,12 @@ namespace UnityEngine {
 		float m_x, m_y, m_w, m_h;
 
 		public Rect(float x, float y, float width, float height) { m_x = x; m_y = y; m_w = width; m_h = height; }
-		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 
 		public static Rect zero => new Rect(0, 0, 0, 0);
 		public float x { get => m_x; set => m_x = value; }
 		public float y { get => m_y; set => m_y = value; }
 		public float width { get => m_w; set => m_w = value; }
 		public float height { get => m_h; set => m_h = value; }
-		public Vector2 position { get => new Vector2(m_x, m_y); set { m_x = value.x; m_y = value.y; } }
 		public Vector2 size { get => new Vector2(m_w, m_h); set { m_w = value.x; m_h = value.y; } }
 		public Vector2 center { get => new Vector2(m_x + m_w / 2f, m_y + m_h / 2f); set { m_x = value.x - m_w / 2f; m_y = value.y - m_h / 2f; } }
 		public Vector2 min { get => new Vector2(xMin, yMin); set { xMin = value.x; yMin = value.y; } }
@@ -39,14 +37,9 @@ namespace UnityEngine {
 
 		public Bounds(Vector3 center, Vector3 size) { m_center = center; m_extents = size * 0.5f; }
 
-		public Vector3 center { get => m_center; set => m_center = value; }
-		public Vector3 extents => m_extents;
 		public Vector3 size { get => m_extents * 2f; set => m_extents = value * 0.5f; }
-		public Vector3 min => m_center - m_extents;
 		public Vector3 max => m_center + m_extents;
 
-		public static bool operator ==(Bounds a, Bounds b) => a.m_center == b.m_center && a.m_extents == b.m_extents;
-		public static bool operator !=(Bounds a, Bounds b) => !(a == b);
 		public bool Equals(Bounds o) => m_center.Equals(o.m_center) && m_extents.Equals(o.m_extents);
 		public override bool Equals(object o) => o is Bounds b && Equals(b);
 		public override int GetHashCode() => m_center.GetHashCode() ^ (m_extents.GetHashCode() << 2);

@@ -5,12 +5,6 @@ namespace UnityEngine {
 	public abstract class Collider2D : Behaviour {
 		public bool isTrigger { get; set; }
 		public Vector2 offset { get; set; }
-		public Bounds bounds {
-			get {
-				GetBox(out Vector2 min, out Vector2 max);
-				return new Bounds(new Vector3((min.x + max.x) / 2f, (min.y + max.y) / 2f, transform.position.z), new Vector3(max.x - min.x, max.y - min.y, 0f));
-			}
-		}
 		internal abstract void GetBox(out Vector2 min, out Vector2 max);
 	}
 

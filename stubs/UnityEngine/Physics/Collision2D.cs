@@ -4,7 +4,6 @@ namespace UnityEngine {
 		internal Collision2D(Collider2D collider) { this.collider = collider; }
 		public Collider2D collider { get; }
 		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
 	}
 
 	public struct RaycastHit2D {
@@ -15,7 +14,5 @@ namespace UnityEngine {
 		public Vector2 point { get; set; }
 		public Vector2 normal { get; set; }
 		public float distance { get; set; }
-		public Transform transform => collider != null ? collider.transform : null;
-		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
 	}
 }

@@ -17,8 +17,7 @@ namespace UnityEngine {
 		public void Play(string stateName) => Play(StringToHash(stateName));
 		public void Play(int stateNameHash) { m_state = stateNameHash; m_plays++; }
 
-		// Hash of the state last played (0 before any), its name when known, and how many Play calls were made.
-		public int currentStateHash => m_state;
+		// Name of the state last played, when known, and how many Play calls were made.
 		public string currentState { get { lock (names) return names.TryGetValue(m_state, out string n) ? n : null; } }
 		public int playCount => m_plays;
 
@@ -31,8 +30,6 @@ namespace UnityEngine {
 			m_short = shortHash;
 			m_full = name != null ? Animator.StringToHash("Base Layer." + name) : shortHash;
 		}
-		public int shortNameHash => m_short;
-		public int fullPathHash => m_full;
 		// Matches the state's short name or its "Base Layer." path.
 		public bool IsName(string name) {
 			int h = Animator.StringToHash(name);

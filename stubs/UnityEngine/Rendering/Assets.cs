@@ -20,8 +20,7 @@ namespace UnityEngine {
 		Vector2 m_pivot;
 		float m_ppu;
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-		// pivot is normalised (0..1) as in Unity; the pivot property answers in pixels.
+		// pivot is normalised (0..1) as in Unity.
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) {
 			if (texture == null) { Debug.LogError("Sprite.Create: texture is null"); return null; }
 			if (rect.xMin < 0 || rect.yMin < 0 || rect.xMax > texture.width || rect.yMax > texture.height || pixelsPerUnit <= 0f) {
@@ -32,10 +31,7 @@ namespace UnityEngine {
 		}
 
 		public Texture2D texture => m_texture;
-		public Rect rect => m_rect;
 		public Rect textureRect => m_rect;
-		public float pixelsPerUnit => m_ppu;
-		public Vector2 pivot => Vector2.Scale(m_pivot, m_rect.size);
 		// Local bounds in world units: the rect's size over pixels per unit, centred against the pivot.
 		public Bounds bounds {
 			get {
@@ -101,7 +97,6 @@ namespace UnityEngine {
 				m_triangles = (int[])(value ?? new int[0]).Clone();
 			}
 		}
-		public int vertexCount => m_vertices.Length;
 		public void Clear() {
 			m_vertices = new Vector3[0]; m_normals = new Vector3[0]; m_colors = new Color32[0]; m_uv = new Vector2[0]; m_triangles = new int[0];
 		}

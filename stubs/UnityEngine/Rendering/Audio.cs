@@ -13,9 +13,6 @@ namespace UnityEngine {
 			return new AudioClip { name = name, m_samples = lengthSamples, m_channels = channels, m_frequency = frequency };
 		}
 		public float length => (float)m_samples / m_frequency;
-		public int samples => m_samples;
-		public int channels => m_channels;
-		public int frequency => m_frequency;
 	}
 
 	public sealed class AudioSource : Behaviour {
@@ -53,6 +50,5 @@ namespace UnityEngine {
 		public int playCount => m_plays;
 		public int oneShotCount => m_oneShots;
 		public AudioClip lastOneShot => m_lastOneShot;
-		public float lastOneShotVolume => m_lastOneShotVolume;
 	}
 }

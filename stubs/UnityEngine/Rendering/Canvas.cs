@@ -5,8 +5,6 @@ namespace UnityEngine {
 	public sealed class CanvasGroup : Behaviour {
 		float m_alpha = 1f;
 		public float alpha { get => m_alpha; set => m_alpha = Mathf.Clamp01(value); }
-		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
 
 	public sealed class CanvasRenderer : Component {
@@ -19,11 +17,6 @@ namespace UnityEngine {
 	public sealed class RectTransform : Transform {
 		Vector2 m_anchorMin = new Vector2(0.5f, 0.5f), m_anchorMax = new Vector2(0.5f, 0.5f), m_pivot = new Vector2(0.5f, 0.5f), m_sizeDelta = new Vector2(100f, 100f);
 
-		public Vector2 anchorMin { get => m_anchorMin; set => m_anchorMin = value; }
-		public Vector2 anchorMax { get => m_anchorMax; set => m_anchorMax = value; }
-		public Vector2 pivot { get => m_pivot; set => m_pivot = value; }
-		public Vector2 sizeDelta { get => m_sizeDelta; set => m_sizeDelta = value; }
-
 		Rect ParentRect => m_parent is RectTransform p ? p.rect : Rect.zero;
 		// In local space, with the pivot at the origin.
 		public Rect rect {
@@ -31,16 +24,6 @@ namespace UnityEngine {
 				Vector2 size = m_sizeDelta + Vector2.Scale(ParentRect.size, m_anchorMax - m_anchorMin);
 				return new Rect(-m_pivot.x * size.x, -m_pivot.y * size.y, size.x, size.y);
 			}
-		}
-		// The pivot's offset from the anchor reference point in the parent's rect.
-		public Vector2 anchoredPosition {
-			get => (Vector2)m_lp - AnchorReference();
-			set { Vector2 a = AnchorReference(); m_lp = new Vector3(a.x + value.x, a.y + value.y, m_lp.z); }
-		}
-		Vector2 AnchorReference() {
-			Rect p = ParentRect;
-			Vector2 t = new Vector2(Mathf.LerpUnclamped(m_anchorMin.x, m_anchorMax.x, m_pivot.x), Mathf.LerpUnclamped(m_anchorMin.y, m_anchorMax.y, m_pivot.y));
-			return p.min + Vector2.Scale(p.size, t);
 		}
 	}
 

@@ -15,12 +15,7 @@ namespace UnityEngine {
 
 		public float startLifetime { get; set; } = 5f;
 		public Color startColor { get; set; } = Color.white;
-		public float startSize { get; set; } = 1f;
-		public float startSpeed { get; set; } = 5f;
 
-		public void Emit(int count) {
-			for (int i = 0; i < count; i++) Emit(transform.position, transform.up * startSpeed, startSize, startLifetime, startColor);
-		}
 		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color) {
 			Prune();
 			m_particles.Add(new Particle { position = position, velocity = velocity, startSize = size, startLifetime = lifetime, startColor = color, born = Time.timeD });
@@ -31,16 +26,5 @@ namespace UnityEngine {
 		// Particles still alive (scaled time), and all ever emitted.
 		public int particleCount { get { Prune(); return m_particles.Count; } }
 		public int emitCount => m_emitted;
-		public int GetParticles(Particle[] particles) {
-			Prune();
-			int n = System.Math.Min(particles.Length, m_particles.Count);
-			for (int i = 0; i < n; i++) {
-				Particle p = m_particles[i];
-				p.position += p.velocity * (float)(Time.timeD - p.born);
-				particles[i] = p;
-			}
-			return n;
-		}
-		public void Clear() => m_particles.Clear();
 	}
 }

@@ -12,7 +12,6 @@ namespace UnityEngine.UI {
 
 		public virtual Color color { get => m_Color; set { m_Color = value; SetVerticesDirty(); } }
 		public RectTransform rectTransform => transform as RectTransform;
-		public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>();
 		public virtual void SetVerticesDirty() => m_VertsDirty = true;
 		public Rect GetPixelAdjustedRect() => rectTransform != null ? rectTransform.rect : Rect.zero;
 
@@ -60,9 +59,7 @@ namespace UnityEngine.UI {
 		bool m_BestFit;
 
 		public virtual string text { get => m_Text; set { m_Text = value ?? ""; SetVerticesDirty(); } }
-		public int fontSize { get => m_FontSize; set { m_FontSize = value; SetVerticesDirty(); } }
 		public bool resizeTextForBestFit { get => m_BestFit; set { m_BestFit = value; SetVerticesDirty(); } }
-		public int resizeTextMinSize { get => m_MinSize; set { m_MinSize = value; SetVerticesDirty(); } }
 		public int resizeTextMaxSize { get => m_MaxSize; set { m_MaxSize = value; SetVerticesDirty(); } }
 		public TextGenerator cachedTextGenerator => new TextGenerator { fontSizeUsedForBestFit = SizeUsed() };
 
@@ -102,9 +99,7 @@ namespace UnityEngine.UI {
 
 	public class Image : MaskableGraphic {
 		Sprite m_Sprite;
-		float m_FillAmount = 1f;
 		public Sprite sprite { get => m_Sprite; set { m_Sprite = value; SetVerticesDirty(); } }
-		public float fillAmount { get => m_FillAmount; set { m_FillAmount = Mathf.Clamp01(value); SetVerticesDirty(); } }
 	}
 
 	public class RawImage : MaskableGraphic {
@@ -153,15 +148,11 @@ namespace UnityEngine.UI {
 		}
 
 		public int currentVertCount => m_Positions.Count;
-		public int currentIndexCount => m_Indices.Count;
 		public void Clear() { m_Positions.Clear(); m_Normals.Clear(); m_Colors.Clear(); m_Uv0s.Clear(); m_Indices.Clear(); }
 		public void Dispose() => Clear();
 
 		public void PopulateUIVertex(ref UIVertex vertex, int i) {
 			vertex.position = m_Positions[i]; vertex.color = m_Colors[i]; vertex.uv0 = m_Uv0s[i]; vertex.normal = m_Normals[i];
-		}
-		public void SetUIVertex(UIVertex vertex, int i) {
-			m_Positions[i] = vertex.position; m_Colors[i] = vertex.color; m_Uv0s[i] = vertex.uv0; m_Normals[i] = vertex.normal;
 		}
 		public void AddVert(Vector3 position, Color32 color, Vector2 uv0) {
 			m_Positions.Add(position); m_Colors.Add(color); m_Uv0s.Add(uv0); m_Normals.Add(Vector3.back);

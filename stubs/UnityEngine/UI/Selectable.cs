@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine's UI (UnityEngine.UI): selectables (Button, Toggle, Slider), ScrollRect, layout group, navigation and colour blocks; state only, no input or layout pass.
-using System;
-using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI {
@@ -30,17 +28,7 @@ namespace UnityEngine.UI {
 		public Navigation navigation { get; set; } = Navigation.defaultNavigation;
 	}
 
-	public class Button : Selectable {
-		// Listeners added at run time; a copy made by Instantiate starts with none, as in Unity.
-		[Serializable]
-		public class ButtonClickedEvent {
-			[NonSerialized] readonly List<Action> m_Calls = new List<Action>();
-			public void AddListener(Action call) => m_Calls.Add(call);
-			public void RemoveListener(Action call) => m_Calls.Remove(call);
-			public void Invoke() { foreach (Action a in m_Calls.ToArray()) a(); }
-		}
-		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-	}
+	public class Button : Selectable { }
 
 	public class Toggle : Selectable {
 		public bool isOn { get; set; }
