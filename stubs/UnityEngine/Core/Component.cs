@@ -39,7 +39,7 @@ namespace UnityEngine {
 		public void CancelInvoke(string methodName) => Scheduler.CancelInvoke(this, methodName);
 		public bool IsInvoking(string methodName) => Scheduler.IsInvoking(this, methodName);
 
-		public Coroutine StartCoroutine(IEnumerator routine) => Scheduler.Start(this, routine, null);
+		public Coroutine StartCoroutine(IEnumerator routine) => Scheduler.Start(this, routine);
 		public void StopCoroutine(IEnumerator routine) => Scheduler.Stop(this, c => ReferenceEquals(c.root, routine));
 		public void StopAllCoroutines() => Scheduler.Stop(this, c => true);
 	}

@@ -15,7 +15,6 @@ namespace UnityEngine {
 	public sealed class Coroutine : YieldInstruction {
 		internal MonoBehaviour owner;
 		internal IEnumerator root;
-		internal string method;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
 		internal int waitFrame;
@@ -65,13 +64,13 @@ namespace UnityEngine {
 			timers.RemoveAll(t => t.cancelled);
 		}
 
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method) {
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine) {
 			if (routine == null) { Debug.LogError("Coroutine continue failure"); return null; }
 			if (owner.destroyed || !owner.m_go.activeInHierarchy) {
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = owner, root = routine, method = method };
+			var c = new Coroutine { owner = owner, root = routine };
 			c.stack.Push(routine);
 			routines.Add(c);
 			Step(c);

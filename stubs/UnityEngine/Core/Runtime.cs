@@ -188,8 +188,8 @@ namespace UnityEngine {
 			return true;
 		}
 
-		internal static void DestroyNow(Object obj, bool allowAssets = false) {
-			if (obj == null || (!allowAssets && IsAsset(obj))) return;
+		internal static void DestroyNow(Object obj) {
+			if (obj == null || IsAsset(obj)) return;
 			if (obj is GameObject go) {
 				var all = new List<GameObject>();
 				Gather(go.m_tr, all);
