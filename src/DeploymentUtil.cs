@@ -48,15 +48,7 @@ public class DeploymentUtil {
 		bool changed = value != getDeploymentsLeft();
 		PlayerPrefs.SetInt(deploymentsKey, value);
 		PlayerPrefs.Save();
-		if (changed && onDeploymentsChanged != null) {
-			// Handlers whose script was destroyed without unsubscribing are dropped.
-			foreach (DeploymentsChanged handler in onDeploymentsChanged.GetInvocationList()) {
-				Object owner = handler.Target as Object;
-				if (handler.Target is Object && owner == null)
-					onDeploymentsChanged -= handler;
-				else
-					handler();
-			}
-		}
+		if (changed && onDeploymentsChanged != null)
+			onDeploymentsChanged();
 	}
 }

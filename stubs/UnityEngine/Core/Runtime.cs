@@ -21,7 +21,9 @@ namespace UnityEngine {
 
 		internal static void Register(GameObject go) => objects.Add(go);
 
+		// As at a quit, live behaviours get OnDisable before everything goes.
 		internal static void Clear() {
+			foreach (Component c in comps.ToArray()) if (c.live && !c.destroyed) { c.live = false; Call(c, c.msgs.OnDisable); }
 			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.comps) c.destroyed = true; }
 			objects.Clear(); comps.Clear(); pending.Clear(); destroyQueue.Clear();
 			deferDepth = 0;
