@@ -404,8 +404,14 @@ public class ChallengeManager : MonoBehaviour {
 					finishText.text = "You killed " + totalKills + " enemies in " + convertToTime(remainingTime);
 				}
 				
-				// Victory music plays only when the run beat the highscore read in Awake.
+				// Victory music plays only when the run beat the highscore read in Awake, which is then kept.
 				if(totalKills > InitialHighscore){
+					switch(displayName){
+					case "Jungle Endless": Settings.setHSMayanEndless(totalKills); break;
+					case "Desert Endless": Settings.setHSDesertEndless(totalKills); break;
+					case "City Endless": Settings.setHSCityEndless(totalKills); break;
+					case "Space Endless": Settings.setHSSpaceEndless(totalKills); break;
+					}
 					AudioManager.instance.PlayMusic(victoryMusic);
 				}else{
 					AudioManager.instance.PlayMusic(defeatMusic);

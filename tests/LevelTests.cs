@@ -200,11 +200,18 @@ public class LevelTests : GameTest {
 		Assert.Equal(10, Deployments);
 
 		m = Started();
+		Assert.Equal(3, m.InitialHighscore);
+		Assert.Equal("0003", TextOf("ScoreText"));
 		m.totalKills = 1;
 		m.setFailedLevelByKill();
 		Assert.StartsWith("You killed 1 enemy in ", TextOf("EndText"));
 		Engine.RunSeconds(4.5f);
 		Assert.Equal(posts, SocialUtils.PostedScores.Count);
+
+		Restart();
+		m = Started(d => { d.selectedMode = Mode.Endless; d.displayName = "Jungle Endless"; d.maximumEnemies = 0; });
+		Assert.Equal(3, m.InitialHighscore);
+		Assert.Equal("0003", TextOf("ScoreText"));
 	}
 
 	[Fact]
