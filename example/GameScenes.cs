@@ -161,7 +161,6 @@ public static class GameScenes {
 		GameObject camera = Obj("Main Camera", null, "MainCamera", 0, 15 * TileSize, 7 * TileSize);
 		camera.transform.position += new Vector3(0f, 0f, -10f);
 		Add<Camera>(camera, c => { c.orthographic = true; c.orthographicSize = 8 * TileSize; });
-		Add<CameraFollow>(camera);
 		Add<EventSystem>(Obj("EventSystem"));
 		Add<SpriteRenderer>(Obj("Fade", null, "FadeElement"), r => { r.sprite = Blank(4, 4); r.color = new Color(0f, 0f, 0f, 0f); });
 

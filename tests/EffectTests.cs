@@ -75,16 +75,20 @@ public class EffectTests : GameTest {
 		foreach (int setting in new[] { 1, 0 }) {
 			Restart();
 			Settings.setScreenshakePref(setting);
-			ScreenShake shake = null;
-			Engine.Build(() => {
-				Add<Camera>(Obj("Main Camera", null, "MainCamera"));
-				shake = Add<ScreenShake>(Obj("Gun"), s => { s.intensity = 2f; s.degradation = 0.8f; s.direction = Vector2.right; });
-			});
-			shake.setCameraShake();
-			Engine.RunFrames(1);
-			Assert.Equal(setting == 1 ? 2f : 0f, Camera.main.transform.position.x);
-			Engine.RunSeconds(2f);
-			Assert.Equal(0f, Camera.main.transform.position.x);
+			StartUp();
+			ChooseLevel();
+			StartLevel();
+			Engine.RunSeconds(1.5f);
+			Vector3 place = Camera.main.transform.position;
+			float shake = 0f;
+			Engine.SetKey(KeyCode.X, true);
+			for (int f = 0; f < 60; f++) {
+				Engine.RunFrames(1);
+				Engine.SetKey(KeyCode.X, false);
+				shake = Mathf.Max(shake, Mathf.Abs(Camera.main.transform.position.x - place.x));
+			}
+			Assert.Equal(setting == 1 ? 2f : 0f, shake);
+			Assert.Equal(place, Camera.main.transform.position);
 		}
 	}
 
