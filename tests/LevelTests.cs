@@ -173,7 +173,8 @@ public class LevelTests : GameTest {
 		EndlessScene();
 		Engine.SetPlatform(RuntimePlatform.Android);
 		Settings.setHSMayanEndless(2);
-		ChallengeManager m = Started(d => { d.selectedMode = Mode.Endless; d.displayName = "Jungle Endless"; d.AndroidLeaderboardId = "JungleBoard"; d.maximumEnemies = 0; });
+		Action<ChallengeManager> jungleEndless = d => { d.selectedMode = Mode.Endless; d.displayName = "Jungle Endless"; d.AndroidLeaderboardId = "JungleBoard"; d.maximumEnemies = 0; };
+		ChallengeManager m = Started(jungleEndless);
 		Assert.Equal(2, m.InitialHighscore);
 		Assert.Null(GameObject.Find("EndPanel"));
 		Assert.Null(GameObject.Find("ChallengesButton"));
@@ -209,7 +210,7 @@ public class LevelTests : GameTest {
 		Assert.Equal(posts, SocialUtils.PostedScores.Count);
 
 		Restart();
-		m = Started(d => { d.selectedMode = Mode.Endless; d.displayName = "Jungle Endless"; d.maximumEnemies = 0; });
+		m = Started(jungleEndless);
 		Assert.Equal(3, m.InitialHighscore);
 		Assert.Equal("0003", TextOf("ScoreText"));
 	}
