@@ -15,6 +15,8 @@ public class TextColorChanger : MonoBehaviour {
 
 	int index = 0;
 
+	IEnumerator changing;
+
 	// Use this for initialization
 	void Awake () {
 		text = GetComponent<Text>();
@@ -24,7 +26,8 @@ public class TextColorChanger : MonoBehaviour {
 	}
 
 	void OnEnable(){
-		StartCoroutine(ChangeColor());
+		changing = ChangeColor();
+		StartCoroutine(changing);
 	}
 	
 	IEnumerator ChangeColor () {
@@ -38,12 +41,12 @@ public class TextColorChanger : MonoBehaviour {
 				index = 0;
 			}
 
-			yield return 0.3f;
+			yield return new WaitForSeconds(0.3f);
 		}
 	}
 
 	void OnDisable(){
-		StopCoroutine(ChangeColor());
+		StopCoroutine(changing);
 		text.color = col;
 		index = 0;
 	}

@@ -281,11 +281,14 @@ public class EffectTests : GameTest {
 		});
 		Assert.Equal(Color.red, score.color);
 		Engine.RunFrames(1);
+		Assert.Equal(Color.red, score.color);
+		Engine.RunSeconds(0.3f);
 		Assert.Equal(new Color(0f, 1f, 0f), score.color);
-		Engine.RunFrames(1);
+		Engine.RunSeconds(0.3f);
 		Assert.Equal(Color.red, score.color);
 		score.GetComponent<TextColorChanger>().enabled = false;
 		Assert.Equal(Color.cyan, score.color);
+		Engine.RunFrames(13); // 32 frames in all: the button's blinks below keep their times
 		Button button = Find<Button>();
 		Assert.Equal(Color.white, button.colors.normalColor);
 		Engine.RunSeconds(0.5f);

@@ -468,7 +468,7 @@ public class LevelTests : GameTest {
 		Assert.Equal("0021", score.text);
 		var seen = new HashSet<Color>();
 		for (int i = 0; i < 4; i++) {
-			Engine.RunFrames(1);
+			Engine.RunSeconds(0.3f);
 			seen.Add(score.color);
 		}
 		Assert.Contains(new Color(1f, 215f / 255f, 0f), seen);
