@@ -356,12 +356,12 @@ public class ChallengeManager : MonoBehaviour {
 			if(selectedMode == LevelMode.TimeLimit){
 				remainingTime -= Time.deltaTime;
 				//We reached the goal...
-				if(totalKills >= goalKills && remainingTime > 0f){
+				if(totalKills >= goalKills && remainingTime > 0f && !IsInvoking("startFinishedState")){
 					Debug.Log("Level completed!");
 					setFinishedState(ChallengeResult.cleared);
 					finishText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("InGame.MissionCompleted");
 					AudioManager.instance.PlayMusic(victoryMusic);
-				}else if(remainingTime <= 0f && totalKills < goalKills){
+				}else if(remainingTime <= 0f && totalKills < goalKills && !IsInvoking("startFinishedState")){
 					Debug.Log("Level Failed :(");
 					setFinishedState(ChallengeResult.played);
 					finishText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("InGame.MissionFailed");
@@ -373,7 +373,7 @@ public class ChallengeManager : MonoBehaviour {
 			if(selectedMode == LevelMode.Survival || selectedMode == LevelMode.PortalTouch || selectedMode == LevelMode.BodyGuard){
 				remainingTime += Time.deltaTime;
 				
-				if(remainingTime >= goalTime){
+				if(remainingTime >= goalTime && !IsInvoking("startFinishedState")){
 					Debug.Log("Level Completed");
 					setFinishedState(ChallengeResult.cleared);
 					finishText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("InGame.MissionCompleted");
@@ -381,7 +381,7 @@ public class ChallengeManager : MonoBehaviour {
 				}
 			}
 			if(selectedMode == LevelMode.EnemyKills || selectedMode == LevelMode.AmmoLimit || selectedMode == LevelMode.BossBattle){
-				if(totalKills >= goalKills){
+				if(totalKills >= goalKills && !IsInvoking("startFinishedState")){
 					Debug.Log("Level Completed");
 					setFinishedState(ChallengeResult.cleared);
 					finishText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("InGame.MissionCompleted");
@@ -393,7 +393,7 @@ public class ChallengeManager : MonoBehaviour {
 	}
 
 	public void setFailedLevelByKill(){
-		if(!isGameDone){
+		if(!isGameDone && !IsInvoking("startFinishedState")){
 			// In Endless, dying ends the run as cleared. So setStats takes no deployment, and
 			// setFinishedState skips level unlocking.
 			if(selectedMode == LevelMode.Endless){
@@ -615,10 +615,8 @@ public class ChallengeManager : MonoBehaviour {
 					StartCoroutine(panel.showPanel(2f));
 				}
 			}
-		}
-		// This block also runs right after the block above, because that block sets isGamePlaying
-		// to false before reaching here.
-		if(!isGamePlaying){
+		}else{
+			// Play had already stopped, as when the unlock panel's button calls this.
 			if(GameObject.FindGameObjectWithTag("Player") != null){
 				GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerScript>().SetFinishedState();
 				if(isFinalLevel && result == ChallengeResult.cleared){

@@ -92,8 +92,10 @@ public class LevelTests : GameTest {
 		Engine.RunSeconds(0.5f);
 		Assert.False(m.isGameDone);
 		m.totalKills = 3;
-		Engine.RunSeconds(1.2f);
-		Assert.True(m.isGameDone);
+		Engine.RunSeconds(0.5f);
+		m.setFailedLevelByKill();
+		Engine.RunSeconds(0.7f);
+		Assert.True(m.isGameDone && !m.isGameFailed);
 		Assert.Equal(ChallengeManager.ChallengeResult.cleared, m.result);
 		Assert.Equal(Lang("InGame.MissionCompleted"), TextOf("EndText"));
 
@@ -258,6 +260,7 @@ public class LevelTests : GameTest {
 		Engine.RunSeconds(3f);
 		Assert.True(m.panel.isShowing);
 		Assert.Equal("EndPanelSlideIn", m.panel.anim.currentState);
+		Assert.Equal(1, m.panel.anim.playCount);
 		Assert.Equal(0.5f, GameObject.Find("Fade").GetComponent<SpriteRenderer>().color.a);
 		m.panel.CallEndState();
 		Assert.Equal(2, StatsUtil.getStat(ShowStat.Statistic.KILLS));
