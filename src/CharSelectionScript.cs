@@ -61,9 +61,6 @@ public class CharSelectionScript : MonoBehaviour
     {
         Debug.LogWarning("on enable Activating...");
         loadCharPanel();
-        // Cleared after loading, so the first toggle change after enabling does not hide any
-        // earlier label.
-        lastChoosen = null;
 
     }
 
@@ -105,11 +102,15 @@ public class CharSelectionScript : MonoBehaviour
 
                     c.characterPanel.GetComponent<Toggle>().isOn = true;
                     c.characterPanel.GetComponentInChildren<CanvasGroup>().alpha = 1f;
+                    // The shown pick is the one the next toggle change turns down.
+                    c.isSelected = true;
+                    lastChoosen = c.characterPanel;
                 }
                 else
                 {
                     c.characterPanel.GetComponent<Toggle>().isOn = false;
                     c.characterPanel.GetComponentInChildren<CanvasGroup>().alpha = 0f;
+                    c.isSelected = false;
                 }
             }
             else

@@ -45,6 +45,14 @@ public class MenuSelectionTests : GameTest {
 		ScrollRect scroll = selection.GetComponentInParent<ScrollRect>();
 		Assert.Equal(new Vector2(0.4f, 1f), scroll.normalizedPosition);
 
+		selection.hideNotSelectedLabels(Panel(Chars.Dude));
+		Assert.Equal(0f, Panel(Chars.Lillith).GetComponentInChildren<CanvasGroup>().alpha);
+		selection.gameObject.SetActive(false);
+		selection.gameObject.SetActive(true);
+		selection.hideNotSelectedLabels(Panel(Chars.Lillith));
+		selection.saveAndReturnToTitleScreen();
+		Assert.Equal(Chars.Lillith, PlayerPrefs.GetString("Character"));
+
 		scroll.normalizedPosition = new Vector2(0.7f, 1f);
 		selection.hideNotSelectedLabels(Panel(Chars.Dude));
 		selection.saveAndReturnToTitleScreen();
