@@ -102,9 +102,22 @@ public class UINavigationChecker : MonoBehaviour {
 	
 	private void OnDeviceAttached(InputDevice device)
 	{
-		// Only swaps input modules; button navigation is left as it is.
+		// Swaps input modules and turns button navigation and navigation events back on.
 		if (InputManager.Devices.Count > 0)
 		{
+			Navigation enabledNav = new Navigation();
+			enabledNav.mode = Navigation.Mode.Automatic;
+
+			foreach(Button b in FindObjectsOfType<Button>())
+			{
+				b.navigation = enabledNav;
+			}
+			foreach(Toggle b in FindObjectsOfType<Toggle>())
+			{
+				b.navigation = enabledNav;
+			}
+
+			eSystem.sendNavigationEvents = true;
 		    eSystem.GetComponent<StandaloneInputModule>().enabled = false;
 			eSystem.GetComponent<TouchInputModule> ().enabled = false;
 		    eSystem.GetComponent<InControlInputModule>().enabled = true;

@@ -305,6 +305,9 @@ public class ServiceTests : GameTest {
 		InputDevice pad = new InputDevice("Pad");
 		InputManager.AttachDevice(pad);
 		AssertPadModule(events, true);
+		Assert.Equal(Navigation.Mode.Automatic, Find<Button>().navigation.mode);
+		Assert.Equal(Navigation.Mode.Automatic, Find<Toggle>().navigation.mode);
+		Assert.True(events.sendNavigationEvents);
 		GameObject first = Find<EMSelected>().gameObject;
 		first.SetActive(false);
 		first.SetActive(true);
