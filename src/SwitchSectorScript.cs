@@ -56,8 +56,8 @@ public class SwitchSectorScript : MonoBehaviour {
             index = 0;
         }
         targetScene = targetScenes[index];
-        // Each call starts a new fade without stopping the previous one, so rapid presses run
-        // overlapping fades on the same image.
+        // A fade still running from an earlier press is stopped, so only one fade drives the image.
+        StopAllCoroutines();
         StartCoroutine(FadeOutImage());
     }
 
@@ -129,7 +129,7 @@ public class SwitchSectorScript : MonoBehaviour {
             alpha += Time.deltaTime * 2;
             yield return null;
         }
-        // The loop can exit before alpha is set to 1, leaving the image slightly transparent.
+        image.color = new Color(image.color.r, image.color.g, image.color.b, 1f);
         yield return null;
     }
 
