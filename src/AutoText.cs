@@ -20,7 +20,6 @@ public class AutoText : MonoBehaviour {
 
 	public static void TypeText(Text textElement , string text , float time , AudioClip type = null){
 		
-		activeText = textElement;
 		// The total time is spread over the letters: 2 seconds over 40 characters gives 0.05 s per
 		// letter.
 		float delayTime = time/text.Length;
@@ -29,9 +28,10 @@ public class AutoText : MonoBehaviour {
 
 
 		if (isTyping) {
-			textElement.StopAllCoroutines ();
+			stopTyping ();
 		} 
-		isTyping = true;
+		activeText = textElement;
+		isTyping = textElement.IsActive();
 		if(textElement.IsActive())	textElement.StartCoroutine(SetText(textElement , text , delayTime));
 			
 	}
