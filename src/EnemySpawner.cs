@@ -90,6 +90,7 @@ public class EnemySpawner : MonoBehaviour {
   /// </summary>
   void setEnemyWave()
   {
+    currentWave = manager.currentWave;
     // Cleared first so a wave change replaces the pool of enemies instead of adding to it.
     prefabsInUse.Clear();
     foreach (GameObject enemy in manager.enemyList[manager.currentWave].enemies)
@@ -339,6 +340,11 @@ public class EnemySpawner : MonoBehaviour {
             setEnemyWave();
           }
 
+        }
+        // Another portal may have advanced the wave; every portal follows the manager's wave.
+        if (currentWave != manager.currentWave)
+        {
+          setEnemyWave();
         }
       }
 
