@@ -47,7 +47,8 @@ public class FlyingFollows : MonoBehaviour {
   }
 
   /// <summary>
-  /// Index 1 is read below; index 0 is expected to be this enemy's own collider along the linecast.
+  /// The farthest hit read below is the first thing past this enemy's own collider (index 0) along
+  /// the linecast, or the only hit when there is one.
   /// </summary>
   RaycastHit2D[] hits = new RaycastHit2D[2];
   void Update()
@@ -57,9 +58,8 @@ public class FlyingFollows : MonoBehaviour {
       int num = Physics2D.LinecastNonAlloc(this.transform.position, player.transform.position, hits);
       if (num > 0)
       {
-        // With num equal to 1, hits[1] still holds a result from an earlier frame or is empty.
-        Debug.LogWarning("the collider name is " + hits[1].collider.name);
-        if (hits[1].collider.CompareTag("Player"))
+        Debug.LogWarning("the collider name is " + hits[num - 1].collider.name);
+        if (hits[num - 1].collider.CompareTag("Player"))
         {
           if (!isWatchingPlayer)
           {
