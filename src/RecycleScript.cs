@@ -6,9 +6,10 @@ public class RecycleScript : MonoBehaviour
     public bool autoCall;
 
     // Use this for initialization
-    private void Awake()
+    private void OnEnable()
     {
-        // Clean runs once, ttl seconds after Awake; otherwise callers must call it.
+        // Clean runs ttl seconds after each activation, so a pooled copy is cleaned again each
+        // time it is spawned; otherwise callers must call it.
         if (autoCall)
             Invoke("Clean", ttl);
     }
