@@ -112,7 +112,7 @@ public class SpiderScript : MonoBehaviour
 		int playerDirection = player.position.x < transform.position.x ? -1 : 1;
 
 		//lógica que verifica se o player está virado na mesma direção. Se sim, ele faz o inimigo virar na direção do player imediatamente
-		direction *= -playerDirection;
+		direction = -playerDirection;
 
 		//Inverte a direção que o inimigo olha baseado na direção que o inimigo está indo movendo
 		transform.localScale = new Vector3 (direction, transform.localScale.y, transform.localScale
