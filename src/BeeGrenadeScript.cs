@@ -22,6 +22,7 @@ public class BeeGrenadeScript : MonoBehaviour {
 	}
 
 		void OnEnable () {
+				detonate = false;
 				Invoke ("killIt", timeToLive);
 				// Blinking starts at 80 percent of timeToLive, e.g. 4 seconds into a 5 second
 				// life.
