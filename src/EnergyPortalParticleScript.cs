@@ -5,10 +5,9 @@ public class EnergyPortalParticleScript : MonoBehaviour {
 	private float speed;
 
 	void Awake () {
-		// Current position is the target; the object is offset up to 60 units away and then eased
-		// back in at a random 2 to 6 rate.
+		// Current position is the target; OnEnable, which runs next, offsets the object up to 60
+		// units away once, and it is eased back in at a random 2 to 6 rate.
 		destinationPosition=transform.position;
-		transform.position += new Vector3 (Random.Range(-60,60),Random.Range(-60,60));
 		speed = Random.Range(2f,6f);
 	}
 
