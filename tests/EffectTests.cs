@@ -139,6 +139,10 @@ public class EffectTests : GameTest {
 		Assert.Single(Live("Impact"));
 		Engine.RunSeconds(1f);
 		Assert.Empty(Live("Explosion").Concat(Live("Blast")).Concat(Live("Impact")));
+		for (int i = 0; i < 10; i++)
+			pool.GenerateBulletImpact(at);
+		Engine.RunSeconds(1f);
+		Assert.Empty(Live("Impact"));
 		pool.GenerateRepeatExplosion(at);
 		var seen = new Dictionary<GameObject, Vector3>();
 		int bursts = 0, late = 0;
@@ -231,6 +235,8 @@ public class EffectTests : GameTest {
 		ghost.StartEffect();
 		Assert.Equal("GUI/Text Shader", ghost.GetComponent<SpriteRenderer>().material.shader.name);
 		Assert.Equal(Color.white, ghost.GetComponent<SpriteRenderer>().color);
+		Engine.RunSeconds(3f);
+		Assert.True((energy.position - new Vector3(50f, 50f)).magnitude < 0.1f);
 	}
 
 	[Fact]

@@ -69,7 +69,7 @@ public class EnemyTests : GameTest {
 		Assert.Single(Live<WormScript>());
 		Kill(1);
 		Engine.RunSeconds(1f);
-		Assert.Equal((1, 0), (m.currentWave, m.totalWaveKills));
+		Assert.Equal((1, 0, 0, 2), (m.currentWave, m.totalWaveKills, Live<FleaScript>().Length, Live<WormScript>().Length));
 	}
 
 	// ---- J27 damage and death ----
@@ -159,7 +159,9 @@ public class EnemyTests : GameTest {
 		bugPrefab.GetComponent<LittleSporeBug>().stateInterval = 0.5f;
 		LittleSporeBug bug = Put<LittleSporeBug>(bugPrefab, 60f, 24f);
 		Engine.RunSeconds(0.4f);
-		Assert.True(State(spider, "SpiderJump") && spider.position.y > 30f && spider.position.x > px - 60f);
+		Assert.True(State(spider, "SpiderJump") && spider.position.y > 30f && spider.position.x > px - 60f && spider.localScale.x == -1f);
+		Engine.RunFrames(1);
+		Assert.Equal(-1f, spider.localScale.x);
 		Assert.True(State(scorpion, "ScorpionAttack") && Mathf.Sign(px - scorpion.position.x) * scorpion.GetComponent<CharacterController2D>().velocity.x > 60f);
 		Assert.True(State(onis, "OniscideaBall") && onis.GetComponent<EnemyLife>().isProtected);
 		Assert.Equal(px + 80f, onis.position.x, 1);
@@ -197,6 +199,10 @@ public class EnemyTests : GameTest {
 		Assert.Equal(-1f, follower.localScale.x);
 		Assert.True(Vector2.Distance(follower.position, p) < distance - 100f);
 		Assert.True(Vector2.Distance(hidden.position, new Vector2(400f, 150f)) < 60f);
+		Transform late = Put<Transform>(follows, 100f, 250f);
+		Player.gameObject.SetActive(false);
+		Engine.RunFrames(2);
+		Assert.NotEqual(100f, late.position.x);
 	}
 
 	// ---- J30 bosses ----
@@ -435,6 +441,14 @@ public class EnemyTests : GameTest {
 		Engine.RunSeconds(1.5f);
 		Assert.False(still != null && still.gameObject.activeSelf);
 		Assert.Contains(Live<RecycleScript>(), r => r.name.StartsWith("Explosion") && r.transform.position == new Vector3(100f, 150f));
+		grenade.CreatePool(1);
+		Transform pooled = grenade.Spawn(new Vector3(200f, 150f)).transform;
+		Engine.RunSeconds(2.1f);
+		Assert.Same(pooled, grenade.Spawn(new Vector3(200f, 150f)).transform);
+		Engine.RunFrames(1);
+		Vector3 size = pooled.localScale;
+		Engine.RunFrames(1);
+		Assert.Equal(size, pooled.localScale);
 	}
 
 	// ---- Building blocks ----
