@@ -17,10 +17,9 @@ public class BasicFlyingScript : MonoBehaviour {
 
 				direction.x = 1;
 				direction.y = -1;
-		// The range is shifted to be signed so dividing by its absolute value yields -1 or 1, a
-		// random horizontal start; it becomes zero division if the draw is exactly 32768.
+		// The range is shifted to be signed so its sign gives -1 or 1, a random horizontal start.
 		int result = Random.Range(0,65535) - 32768;
-		result = result / Mathf.Abs (result);
+		result = (result < 0) ? -1 : 1;
 		direction.x = result;
 		transform.localScale = new Vector3 (direction.x, transform.localScale.y, transform.localScale.z);
 		controller.onControllerCollidedEvent += onControllerCollider;
