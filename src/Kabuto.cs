@@ -347,6 +347,7 @@ public class Kabuto : MonoBehaviour {
       {
         // Ending every coroutine cuts the ram short and prevents two state chains running at once.
         StopAllCoroutines();
+        isRamming = false;
 				shake.setCameraShake();
 				AudioManager.instance.PlaySound(wallRam);
         StartCoroutine(StunnedState());
