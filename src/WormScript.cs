@@ -46,7 +46,7 @@ public class WormScript : MonoBehaviour {
 	}
 
 	void OnDisable() {
-		StopCoroutine(GroundCheck());
+		StopAllCoroutines();
 	}
 
 	void Update() {
