@@ -43,8 +43,7 @@ public class LittleSporeBug : MonoBehaviour {
     direction = aux;
     transform.localScale = new Vector3(direction, transform.localScale.y, transform.localScale.z);
 
-    // Walk and attack alternate each stateInterval; each phase starts the next as a nested
-    // coroutine.
+    // Walk and attack alternate each stateInterval; each phase starts the next and ends.
     StartCoroutine(WalkLogic());
   }
 
@@ -63,7 +62,7 @@ public class LittleSporeBug : MonoBehaviour {
       yield return new WaitForSeconds(Time.deltaTime);
     }
     stateTime = 0;
-    yield return StartCoroutine(WalkLogic());
+    StartCoroutine(WalkLogic());
   }
   /// <summary>
   /// sent to animator to use it
@@ -101,7 +100,7 @@ public class LittleSporeBug : MonoBehaviour {
       yield return null;
     }
     stateTime = 0;
-    yield return StartCoroutine(AttackLogic());
+    StartCoroutine(AttackLogic());
   }
   private void onTriggerEnterEvent(Collider2D col)
   {
