@@ -60,9 +60,7 @@ public class TeleportScript : MonoBehaviour {
 				_animator.Play(Animator.StringToHash("PortalTeleporting"));
 				
 				if(teleport != null) {
-					// This effect position is drawn separately, so it can differ from where the
-					// enemy was sent.
-					GameObject s = teleport.Spawn(destination[Random.Range(0,destination.Count)].transform.position);
+					GameObject s = teleport.Spawn(g.transform.position);
 				}
 			} else {
 				GameObject g = destination[Random.Range(0,destination.Count)];
@@ -91,7 +89,7 @@ public class TeleportScript : MonoBehaviour {
 			info.gameObject.transform.position = g.transform.position;  	
 			_animator.Play(Animator.StringToHash("PortalTeleporting"));
 			if(teleport != null) {
-				GameObject s = teleport.Spawn(destination[Random.Range(0,destination.Count)].transform.position);
+				GameObject s = teleport.Spawn(g.transform.position);
 			}
 		}
 	}
