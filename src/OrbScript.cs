@@ -5,6 +5,7 @@ public class OrbScript : MonoBehaviour
 {
     private SpriteRenderer render;
     private float alpha;
+    private float startY;
     private RecycleScript recycle;
 
     public int lifeValue = 0;
@@ -21,6 +22,8 @@ public class OrbScript : MonoBehaviour
         // Opacity is reset because pooled orbs come back enabled again.
         alpha = 1;
         render.color = new Color(render.color.r, render.color.g, render.color.b, alpha);
+        // The bob is measured from where the pool placed the orb.
+        startY = transform.position.y;
         // After five seconds uncollected, the orb starts fading.
         Invoke("Kill", 5);
     }
@@ -29,8 +32,8 @@ public class OrbScript : MonoBehaviour
     {
         while (alpha > 0)
         {
-            // Each step keeps a (1 − deltaTime) share of alpha.
-            alpha = Mathf.Lerp(alpha, 0, Time.deltaTime);
+            // Each step takes deltaTime off alpha, so it reaches zero in about a second.
+            alpha = Mathf.MoveTowards(alpha, 0, Time.deltaTime);
             render.color = new Color(render.color.r, render.color.g, render.color.b, alpha);
             yield return new WaitForSeconds(Time.deltaTime);
         }
@@ -45,6 +48,8 @@ public class OrbScript : MonoBehaviour
     {
         AudioManager.instance.PlaySound(sound);
         alpha = 1;
+        // A reused orb sets its own fade timer in OnEnable.
+        CancelInvoke("Kill");
         recycle.Clean();
         StopCoroutine(Fade());
     }
@@ -63,7 +68,7 @@ public class OrbScript : MonoBehaviour
         // Bobbing stops while the game is paused.
         if (Time.timeScale != 0)
         {
-            transform.position = new Vector3(transform.position.x, transform.position.y + Mathf.Lerp(0f, 0.2f, Mathf.PingPong(Time.time, 1.0f)));
+            transform.position = new Vector3(transform.position.x, startY + Mathf.Lerp(0f, 0.2f, Mathf.PingPong(Time.time, 1.0f)));
         }
     }
 }

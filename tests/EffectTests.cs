@@ -139,6 +139,7 @@ public class EffectTests : GameTest {
 		Assert.Single(Live("Impact"));
 		Engine.RunSeconds(1f);
 		Assert.Empty(Live("Explosion").Concat(Live("Blast")).Concat(Live("Impact")));
+		Assert.InRange(orb.transform.position.y, at.y, at.y + 0.2f);
 		pool.GenerateRepeatExplosion(at);
 		var seen = new Dictionary<GameObject, Vector3>();
 		int bursts = 0, late = 0;
@@ -152,6 +153,7 @@ public class EffectTests : GameTest {
 		}
 		Assert.InRange(bursts, 7, 22);
 		Assert.Equal(0, late);
+		Assert.False(orb.gameObject.activeSelf);
 
 		PlayerDust dust = FindTagged<PlayerDust>("PlayerDust");
 		dust.GenerateLandJump(at);
