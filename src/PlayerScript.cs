@@ -85,7 +85,10 @@ public class PlayerScript : MonoBehaviour {
 				// through EnablePlayerSpriteRenderer after the teleport-in particles.
 				if (!tag.Equals ("Buddy")) {
 						spriteRenderer.enabled = false;
-						GetComponentInChildren<SpriteRenderer> ().enabled = false;
+						// The child sprite that EnablePlayerSpriteRenderer shows again.
+						if (transform.childCount > 0) {
+								transform.GetChild (0).GetComponent<SpriteRenderer> ().enabled = false;
+						}
 				}
 	
 		shaderWhite = Shader.Find("GUI/Text Shader");
