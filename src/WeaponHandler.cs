@@ -93,7 +93,7 @@ public class WeaponHandler : MonoBehaviour {
 			weapon.GetComponent<BoxCollider2D>().enabled = false;
 			weapon.GetComponent<SpriteRenderer>().enabled = false;
 		}	
-		GameObject.Find ("InGameUI").GetComponent<MessageSystem>().SetNewMessage(LanguageManager.Instance.GetTextValue(weapon.GetComponent<WeaponOptions>().displayName), Camera.main.ScreenToWorldPoint(transform.position), transform.rotation, 1);
+		GameObject.Find ("InGameUI").GetComponent<MessageSystem>().SetNewMessage(LanguageManager.Instance.GetTextValue(weapon.GetComponent<WeaponOptions>().displayName), transform.position, transform.rotation, 1);
 	}
 	
 	void Update () {

@@ -6,12 +6,15 @@ public class WeaponPickup : MonoBehaviour {
 	[HideInInspector]
 	public GameObject weaponPrefab;
 	private Animator anim;
+	private float startY;
 	
 	/// <summary>
 	/// Only an unparented capsule finds the manager and gets a lifetime. Outside the tutorial it is
 	/// removed after timeToLive seconds.
 	/// </summary>
 	private void Awake(){
+		// The bob is measured from where the capsule was placed.
+		startY = transform.position.y;
 		if(transform.parent == null){
 			manager = GameObject.FindGameObjectWithTag("Map").GetComponent<ChallengeManager>();
 			if(!manager.isTutorial){
@@ -23,7 +26,7 @@ public class WeaponPickup : MonoBehaviour {
 	private void Update(){
 		// Bobbing pauses while time scale is zero.
 		if(Time.timeScale != 0){
-			transform.position = new Vector3(transform.position.x,transform.position.y+Mathf.Lerp(-0.3f,0.3f,Mathf.PingPong(Time.time,1)));
+			transform.position = new Vector3(transform.position.x,startY+Mathf.Lerp(-0.3f,0.3f,Mathf.PingPong(Time.time,1)));
 		}
 	}
 

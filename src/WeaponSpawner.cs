@@ -190,11 +190,10 @@ public class WeaponSpawner : MonoBehaviour {
 	}
 	
 	void chooseWeaponToSpawn () {
-		// Rerolls while the pick equals the last spawned weapon and the pool holds more than one
-		// entry.
+		// Rerolls while the pick equals the last spawned weapon and the pool holds another weapon.
 		int temp = UnityEngine.Random.Range(0,prefabsInUse.Count);
 
-		if(prefabsInUse[temp] == manager.lastSpawnedWeapon && prefabsInUse.Count > 1){
+		if(prefabsInUse[temp] == manager.lastSpawnedWeapon && prefabsInUse.Exists(p => p != manager.lastSpawnedWeapon)){
 			chooseWeaponToSpawn();
 		}else{
 		

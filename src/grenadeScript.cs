@@ -30,7 +30,8 @@ public class grenadeScript : MonoBehaviour {
 		Invoke("killIt", timeToLive);
 		direction = GameObject.FindGameObjectWithTag("Player").transform.localScale.x;
 		transform.localScale = new Vector3(direction, transform.localScale.y , transform.localScale.z); 
-		// A single launch impulse on enable. Gravity shapes the arc from here.
+		// A single launch impulse on enable, from rest. Gravity shapes the arc from here.
+		rigidBody.velocity = Vector2.zero;
 		rigidBody.AddForce(Vector2.right * -direction * impulseX , ForceMode2D.Impulse);
 		rigidBody.AddForce(Vector2.up * impulseY , ForceMode2D.Impulse);
 	}

@@ -404,7 +404,7 @@ public class PlayerTests : GameTest {
 			Add<Rigidbody2D>(rocket, r => r.gravityScale = 0f);
 			Add<ScreenShake>(rocket);
 			Add<RocketScript>(rocket, r => { r.timeToLive = 3f; r.speed = 300f; r.defaultMask = Hittable; r.maxImpactDistance = 8; });
-			Arm(flame, grenade, rocket);
+			Arm(flame, grenade, rocket)[1].GetComponent<Shoot>().poolSize = 1;
 		});
 		// The example's explosions are art only; here the killing one (explosionEffects, not the NoKill blast) burns what it covers.
 		Box(Effects["Explosion"], 24f, 24f, true);
@@ -421,11 +421,14 @@ public class PlayerTests : GameTest {
 
 		Press(KeyCode.Alpha3);
 		FireOnce();
+		Vector2 thrown = Live<grenadeScript>().Single().GetComponent<Rigidbody2D>().velocity;
 		Engine.RunSeconds(1f);
 		Assert.False(far);
 		Assert.Equal(2f, near.lifePoints);
 		Assert.Empty(Live<grenadeScript>());
 		Engine.RunSeconds(0.6f);
+		FireOnce();
+		Assert.Equal(thrown, Live<grenadeScript>().Single().GetComponent<Rigidbody2D>().velocity);
 
 		Press(KeyCode.Alpha4);
 		FireOnce();
@@ -480,7 +483,11 @@ public class PlayerTests : GameTest {
 		Assert.Equal(15 * TileSize, capsule.transform.position.x);
 		Assert.InRange(capsule.transform.position.y, 4 * TileSize - 6f, 4 * TileSize + 6f);
 		Assert.True(Manager.isWeaponWaitingPickup);
-		Engine.RunSeconds(6f);
+		var heights = new List<float>();
+		for (int f = 0; f < 60; f++, Engine.RunFrames(1))
+			heights.Add(capsule.transform.position.y);
+		Assert.InRange(heights.Max() - heights.Min(), 0.5f, 0.61f);
+		Engine.RunSeconds(4f);
 		Assert.Single(Live<WeaponPickup>());
 		Press(KeyCode.Space);
 		Engine.RunSeconds(0.6f);
@@ -499,6 +506,9 @@ public class PlayerTests : GameTest {
 		Engine.RunSeconds(1f);
 		Assert.Empty(Live<WeaponThrow>());
 		Assert.Equal(1, p.transform.childCount);
+
+		p.GetComponent<WeaponHandler>().ChangeWeapon(Object.Instantiate(Handgun));
+		Assert.Equal(Camera.main.WorldToScreenPoint(p.transform.position).x, Shown(Local("Weapon.Handgun")).Single().transform.position.x, 1);
 	}
 
 	[Fact]
@@ -520,6 +530,11 @@ public class PlayerTests : GameTest {
 				Assert.Equal(offered, Held.name);
 			}
 		}
+
+		Level.GetComponent<ChallengeManager>().selectedWeapons.Remove(Weapon.Machinegun);
+		Engine.LoadScene(Scenes.GameScene);
+		StartLevel();
+		Assert.Equal(Handgun, NextCapsule().weaponPrefab);
 	}
 
 	[Fact]
