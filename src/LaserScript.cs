@@ -38,6 +38,8 @@ public class LaserScript : MonoBehaviour {
 		// The player's scale sign gives the facing, and the beam travels along -direction.
 		direction = player.localScale.x;
 		transform.position = player.transform.position;
+		// With no wall on the ray, the beam ends at its full length.
+		impactDestination = transform.position + Vector3.right * -direction * maxImpactDistance;
 
 
 		// Stacks rays upward. Ray i is offset by rayNumber * rayNDistance * i, so 3 rays at
@@ -60,6 +62,8 @@ public class LaserScript : MonoBehaviour {
 								if(hit[j].collider.gameObject.CompareTag("Wall"))
 								{
 									impactDestination = hit[j].collider.transform.position;
+									// Hits come nearest first; the first wall stops the beam.
+									break;
 								}
 								
 								if(hit[j].collider.gameObject.CompareTag("Enemy") && hit[j].collider.GetComponent<EnemyLife>() != null)

@@ -66,6 +66,7 @@ public class RocketScript : MonoBehaviour {
 		if(manager.isGameDone)
 		{
 			killIt(); 
+			return;
 		}
 		
 		// Detonates as soon as a wall or enemy lies on the ray ahead within maxImpactDistance, not

@@ -32,7 +32,8 @@ public class WeaponThrow : MonoBehaviour {
 		alpha = Mathf.Lerp(alpha, 0f, Time.deltaTime);
 		render.color = new Color(render.color.r,render.color.g,render.color.b,alpha);
 		transform.position = new Vector2(transform.position.x - horizontalSpeed, transform.position.y + verticalSpeed);
-		transform.rotation = new Quaternion(transform.rotation.x,transform.rotation.y,transform.rotation.z+2*Time.deltaTime*direction,transform.rotation.w);
+		// A steady spin of about 229 degrees (4 radians) a second.
+		transform.Rotate(0f,0f,229f*Time.deltaTime*direction);
 	}
 	
 	void Kill () {

@@ -40,7 +40,8 @@ public class flameScript : MonoBehaviour {
 			transform.position = new Vector3(transform.position.x - direction * speed * Time.deltaTime , transform.position.y + randomV * Time.deltaTime * (speed * Time.deltaTime)); 	
 		}
 		
-		transform.rotation = new Quaternion(transform.rotation.x, transform.rotation.y , transform.rotation.z + (horiranDom * 2 * Time.deltaTime), transform.rotation.w); 
+		// A steady spin of about 229 degrees (4 radians) a second.
+		transform.Rotate(0f, 0f, horiranDom * 229f * Time.deltaTime);
 		Vector2 startPosition =  (Vector2)transform.position;
 		// A platform within 1 unit ahead freezes the flame in place. It stays alive and keeps its
 		// damage trigger.
