@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static GameScenes;
 
-/// <summary>J37 the ending cinematic and J39 the effects, in the example's scenes or a few objects built from its blocks.</summary>
+/// <summary>The ending cinematic and the effects, in the example's scenes or a few objects built from its blocks.</summary>
 public class EffectTests : GameTest {
 	static GameObject[] Live (string name) {
 		return Object.FindObjectsOfType<Transform>().Where(t => t.name == name + "(Clone)").Select(t => t.gameObject).ToArray();

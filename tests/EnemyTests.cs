@@ -7,12 +7,12 @@ using static GameScenes;
 using Kind = ChallengeManager.EnemyType;
 using Object = UnityEngine.Object;
 
-/// <summary>Enemies in the game scene: portals (J26), damage and death (J27), walkers (J28), fliers (J29), bosses (J30), hazards (J31).</summary>
+/// <summary>Enemies in the game scene: portals, damage and death, walkers, fliers, bosses, hazards.</summary>
 public class EnemyTests : GameTest {
 	const float G = -900f;
 	const int Ground = 1 << GroundLayer;
 
-	// ---- J26 portals ----
+	// ---- Portals ----
 
 	[Fact]
 	public void PortalsOpenAtPortalPointsSpawnOneEnemyOfTheLevelsTypesEachAndCloseAtTheEnd () {
@@ -72,7 +72,7 @@ public class EnemyTests : GameTest {
 		Assert.Equal((1, 0, 0, 2), (m.currentWave, m.totalWaveKills, Live<FleaScript>().Length, Live<WormScript>().Length));
 	}
 
-	// ---- J27 damage and death ----
+	// ---- Damage and death ----
 
 	[Fact]
 	public void DamageTintsAndADeathCountsTheKillExplodesBleedsDropsAnOrbAndRecycles () {
@@ -103,7 +103,7 @@ public class EnemyTests : GameTest {
 		Assert.Equal(6f, flea.lifePoints);
 	}
 
-	// ---- J28 walkers ----
+	// ---- Walkers ----
 
 	static readonly string[] Walkers = { "Flea", "Worm", "RedWorm", "Spider", "Scorpion", "Onis", "LittleSporeBug" };
 
@@ -177,7 +177,7 @@ public class EnemyTests : GameTest {
 		Assert.True(State(bug.transform, "SporeBugLauncher"));
 	}
 
-	// ---- J29 fliers ----
+	// ---- Fliers ----
 
 	[Fact]
 	public void FliersBounceOffWallsOrFlyAtThePlayerInSight () {
@@ -205,7 +205,7 @@ public class EnemyTests : GameTest {
 		Assert.NotEqual(100f, late.position.x);
 	}
 
-	// ---- J30 bosses ----
+	// ---- Bosses ----
 
 	[Fact]
 	public void MantisShootsRingsAndJumpsAtThePlayerIsOpenOnlyBeforeItsJumpsAndItsDeathWinsTheBossBattle () {
@@ -352,7 +352,7 @@ public class EnemyTests : GameTest {
 		Assert.True(life.isProtected && kabuto.transform.localScale.x == -1f);
 	}
 
-	// ---- J31 hazards ----
+	// ---- Hazards ----
 
 	[Fact]
 	public void TeleportSendsEnemiesToADestinationAndPortalTouchFailsAtTheLimit () {
@@ -409,7 +409,7 @@ public class EnemyTests : GameTest {
 		Engine.Build(() => launcher = Add<SporeLaunching>(Obj("SporeLauncher", null, null, 0, 100f, 20f), s => s.spore = spore).transform);
 		RunUntil(() => Live<SporeScript>().Length == 1, 2.5f);
 		Rigidbody2D body = Live<Rigidbody2D>().Single(r => r.name.StartsWith("Spore"));
-		Vector2 aim = (Vector2)(Player.transform.position - launcher.position);
+		Vector2 aim = Player.transform.position - launcher.position;
 		Assert.Equal(launcher.position, body.transform.position);
 		Assert.True(body.velocity.magnitude > 0f && Vector2.Distance(body.velocity.normalized, aim.normalized) < 1e-3f);
 		Engine.RunSeconds(1f);

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using Mode = ChallengeManager.LevelMode;
 
-/// <summary>A level from brief to end panel (J10–J20), on level data each test sets before the game scene loads.</summary>
+/// <summary>A level from brief to end panel, on level data each test sets before the game scene loads.</summary>
 public class LevelTests : GameTest {
 	static ChallengeManager Data { get { return GameScenes.Level.GetComponent<ChallengeManager>(); } }
 	static string TextOf (string name) { return GameObject.Find(name).GetComponent<Text>().text; }

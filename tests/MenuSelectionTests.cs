@@ -6,7 +6,7 @@ using static GameScenes;
 using static Scenes;
 using Chars = CharSelectionScript;
 
-/// <summary>Menus and saved state (J4–J8): character, sector and level selection, navigation and stats.</summary>
+/// <summary>Menus and saved state: character, sector and level selection, navigation and stats.</summary>
 public class MenuSelectionTests : GameTest {
 	static readonly string[] Names = { Chars.Lillith, Chars.Dude, Chars.Robot, Chars.Alien };
 

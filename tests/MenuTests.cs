@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static GameScenes;
 
-/// <summary>Menus and saved state (J1–J3, J9): start-up, settings, language and the unlock-everything cheat.</summary>
+/// <summary>Menus and saved state: start-up, settings, language and the unlock-everything cheat.</summary>
 public class MenuTests : GameTest {
 	static readonly string[] Toggles = { Settings.shake, Settings.music, Settings.SFX, Settings.moonwalk, Settings.EP, Settings.SL };
 

@@ -9,7 +9,7 @@ using static GameScenes;
 using Object = UnityEngine.Object;
 using Weapon = ChallengeManager.WeaponType;
 
-/// <summary>The player in the game scene: movement (J21), shield (J22), shooting (J23), projectiles (J24), weapon capsules (J25).</summary>
+/// <summary>The player in the game scene: movement, shield, shooting, projectiles, weapon capsules.</summary>
 public class PlayerTests : GameTest {
 	const int Hittable = (1 << GroundLayer) | (1 << EnemyLayer);
 
@@ -72,11 +72,11 @@ public class PlayerTests : GameTest {
 
 	static T[] Live<T> () where T : Object { return Object.FindObjectsOfType<T>(); }
 	static Shoot Held { get { return Player.GetComponentsInChildren<Shoot>().Last(); } }
-	static string Local (string key) { return SmartLocalization.LanguageManager.Instance.GetTextValue(key); }
+	static string Loc (string key) { return SmartLocalization.LanguageManager.Instance.GetTextValue(key); }
 	static Text[] Shown (string text) { return Live<Text>().Where(t => t.text == text).ToArray(); }
 	static int Dust (string name) { return Live<RecycleScript>().Count(r => r.name == name + "(Clone)"); }
 
-	// ---- J21 movement ----
+	// ---- Movement ----
 
 	[Fact]
 	public void ArrowsRunAndTurnSpaceJumpsOnceMoreInTheAirAndTheLandingRaisesDust () {
@@ -188,7 +188,7 @@ public class PlayerTests : GameTest {
 		}
 	}
 
-	// ---- J22 shield ----
+	// ---- Shield ----
 
 	[Fact]
 	public void AHitDropsTheShieldForABlinkingGraceOrbsRefillItAndPointsDrainWhileItIsDown () {
@@ -203,7 +203,7 @@ public class PlayerTests : GameTest {
 		Assert.False(p.shield.activeSelf);
 		Assert.Equal(0f, p.currentShieldPoints);
 		Assert.Equal("000%", Hud.shieldText.text);
-		Assert.Single(Shown(Local("GameWarning.ShieldDown")));
+		Assert.Single(Shown(Loc("GameWarning.ShieldDown")));
 		bool blinked = false;
 		for (int i = 0; i < 4; i++) {
 			Engine.RunFrames(1);
@@ -247,7 +247,7 @@ public class PlayerTests : GameTest {
 		Engine.RunSeconds(1.1f);
 		Press(KeyCode.R);
 		Assert.True(p.shield.activeSelf);
-		Assert.Single(Shown(Local("GameWarning.ShieldUp")));
+		Assert.Single(Shown(Loc("GameWarning.ShieldUp")));
 		Touch("EnemyAmmo");
 		Assert.True(p.gameObject.activeSelf);
 		Assert.False(p.shield.activeSelf);
@@ -260,10 +260,10 @@ public class PlayerTests : GameTest {
 		Assert.Equal(ChallengeManager.ChallengeResult.played, Manager.result);
 		Engine.RunSeconds(2f);
 		Assert.True(Manager.isGameDone);
-		Assert.Equal(Local("InGame.MissionFailed"), GameObject.Find("EndText").GetComponent<Text>().text);
+		Assert.Equal(Loc("InGame.MissionFailed"), GameObject.Find("EndText").GetComponent<Text>().text);
 	}
 
-	// ---- J23 shooting ----
+	// ---- Shooting ----
 
 	[Fact]
 	public void XFiresAtTheCadenceWhileAmmoLastsCountsDownOnTheHudWarnsOnceAtTwentyPercentAndAnEmptyWeaponFallsBack () {
@@ -271,7 +271,7 @@ public class PlayerTests : GameTest {
 		Engine.Build(() => pistol = Weapon("Pistol", 250f, 10, "Weapon.Handgun"));
 		Begin(m => { m.starterWeapon = pistol; m.starterAmmo = 10; });
 		Assert.Equal("0010", Hud.ammoText.text);
-		string low = Local("GameWarning.LowAmmo");
+		string low = Loc("GameWarning.LowAmmo");
 		HashSet<Text> shown = new HashSet<Text>();
 		int used = 0, last = -100, gap = 100, warnings = 0, warnedAt = -1;
 		Engine.SetKey(KeyCode.X, true);
@@ -356,7 +356,7 @@ public class PlayerTests : GameTest {
 		Assert.Equal(ChallengeManager.ChallengeResult.played, Manager.result);
 	}
 
-	// ---- J24 projectiles ----
+	// ---- Projectiles ----
 
 	static GameObject Projectile (string name, bool trigger = true) {
 		GameObject go = Prefab(name, "PlayerAmmo", 0, 4, 4);
@@ -461,7 +461,7 @@ public class PlayerTests : GameTest {
 		Assert.True(Live<RecycleScript>().Count(r => r.name == "Lightning(Clone)") > 15);
 	}
 
-	// ---- J25 weapon capsules ----
+	// ---- Weapon capsules ----
 
 	static void QuickCapsules () {
 		WeaponSpawner spawner = WeaponSpawnerPrefab.GetComponent<WeaponSpawner>();
@@ -495,7 +495,7 @@ public class PlayerTests : GameTest {
 		Assert.False(Manager.isWeaponWaitingPickup);
 		Assert.Equal("Machinegun(Clone)", Held.name);
 		Assert.Equal("0120", Hud.ammoText.text);
-		Assert.Single(Shown(Local("Weapon.Machinegun")));
+		Assert.Single(Shown(Loc("Weapon.Machinegun")));
 		Assert.Equal("Handgun(Clone)", Live<WeaponThrow>().Single().name);
 
 		Press(KeyCode.Alpha0);
@@ -508,7 +508,7 @@ public class PlayerTests : GameTest {
 		Assert.Equal(1, p.transform.childCount);
 
 		p.GetComponent<WeaponHandler>().ChangeWeapon(Object.Instantiate(Handgun));
-		Assert.Equal(Camera.main.WorldToScreenPoint(p.transform.position).x, Shown(Local("Weapon.Handgun")).Single().transform.position.x, 1);
+		Assert.Equal(Camera.main.WorldToScreenPoint(p.transform.position).x, Shown(Loc("Weapon.Handgun")).Single().transform.position.x, 1);
 	}
 
 	[Fact]

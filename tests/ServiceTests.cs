@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using static GameScenes;
 
-/// <summary>J32–J36, J38: ads, the no-ads purchase, recording, leaderboards, audio and pad-aware UI.</summary>
+/// <summary>Ads, the no-ads purchase, recording, leaderboards, audio and pad-aware UI.</summary>
 public class ServiceTests : GameTest {
 	static int Deployments { get { return DeploymentUtil.instance.getDeploymentsLeft(); } }
 

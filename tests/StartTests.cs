@@ -29,10 +29,10 @@ public class StartTests : GameTest {
 		Assert.True(manager.isGameDone);
 		Assert.Equal(ChallengeManager.ChallengeResult.played, manager.result);
 		Assert.Equal(0, manager.totalKills);
-		Assert.Equal(LanguageTexts("InGame.MissionFailed"), GameObject.Find("EndText").GetComponent<Text>().text);
+		Assert.Equal(Loc("InGame.MissionFailed"), GameObject.Find("EndText").GetComponent<Text>().text);
 	}
 
-	static string LanguageTexts (string key) {
+	static string Loc (string key) {
 		return SmartLocalization.LanguageManager.Instance.GetTextValue(key);
 	}
 }
