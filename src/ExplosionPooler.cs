@@ -40,8 +40,8 @@ public class ExplosionPooler : MonoBehaviour {
         {
             explosionEffectsNoKill.Spawn(
                 position +
-                new Vector3((float)Random.Range(-25, 25), (float)Random.Range(-25, 25)),
-                Quaternion.Euler(transform.rotation.eulerAngles + Vector3.forward * (float)Random.Range(-180, 180))
+                new Vector3(Random.Range(-25, 25), Random.Range(-25, 25)),
+                Quaternion.Euler(transform.rotation.eulerAngles + Vector3.forward * Random.Range(-180, 180))
                 );
         }
     }
@@ -63,8 +63,8 @@ public class ExplosionPooler : MonoBehaviour {
         {
             GameObject explosion = explosionEffects.Spawn(
                 position +
-                new Vector3((float)Random.Range(-50, 50), (float)Random.Range(-50, 50)),
-                Quaternion.Euler(transform.rotation.eulerAngles + Vector3.forward * (float)Random.Range(-180, 180))
+                new Vector3(Random.Range(-50, 50), Random.Range(-50, 50)),
+                Quaternion.Euler(transform.rotation.eulerAngles + Vector3.forward * Random.Range(-180, 180))
                 );
             float random = Random.Range(0f, 1f);
             // The scale grows by up to 1 on each spawn and is applied to the pooled instance. If
@@ -90,8 +90,8 @@ public class ExplosionPooler : MonoBehaviour {
         {
             explosionEffects.Spawn(
                 position +
-                new Vector3((float)Random.Range(-25, 25), (float)Random.Range(-25, 25)),
-                Quaternion.Euler(transform.rotation.eulerAngles + Vector3.forward * (float)Random.Range(-180, 180))
+                new Vector3(Random.Range(-25, 25), Random.Range(-25, 25)),
+                Quaternion.Euler(transform.rotation.eulerAngles + Vector3.forward * Random.Range(-180, 180))
                 );
         }
     }
@@ -112,8 +112,8 @@ public class ExplosionPooler : MonoBehaviour {
         {
             GameObject explosion = explosionEffectsNoKill.Spawn(
                 position +
-                new Vector3((float)Random.Range(-50, 50), (float)Random.Range(-50, 50)),
-                Quaternion.Euler(transform.rotation.eulerAngles + Vector3.forward * (float)Random.Range(-180, 180))
+                new Vector3(Random.Range(-50, 50), Random.Range(-50, 50)),
+                Quaternion.Euler(transform.rotation.eulerAngles + Vector3.forward * Random.Range(-180, 180))
                 );
             float random = Random.Range(0f, 1f);
             explosion.transform.localScale = new Vector3(explosion.transform.localScale.x + random, explosion.transform.localScale.y + random, 1);

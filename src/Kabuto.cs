@@ -124,9 +124,9 @@ public class Kabuto : MonoBehaviour {
 
   void Update()
   {
-    _velocity = (Vector2)controller.velocity;
+    _velocity = controller.velocity;
     _velocity.y += gravity * Time.deltaTime;
-    controller.move((Vector3)(_velocity * Time.deltaTime));
+    controller.move(_velocity * Time.deltaTime);
   }
 
   IEnumerator IntroState()

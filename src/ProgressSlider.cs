@@ -23,8 +23,7 @@ public class ProgressSlider : MonoBehaviour {
 			if (boss) {
 				slider.minValue=0;
 				slider.maxValue=initialLife;
-				float k = boss.lifePoints;
-				slider.value = k;
+				slider.value = boss.lifePoints;
 			} else {
 				slider.value = initialLife;
 			}
@@ -32,12 +31,10 @@ public class ProgressSlider : MonoBehaviour {
 		}else if(manager.selectedMode == ChallengeManager.LevelMode.EnemyKills || manager.selectedMode == ChallengeManager.LevelMode.AmmoLimit){
 			// The fraction of goal kills, e.g. 15 of 60 gives 0.25; this assumes the slider's
 			// range is 0 to 1.
-			float k = (float)manager.totalKills / (float)manager.goalKills;
-			slider.value = k;
+			slider.value = (float)manager.totalKills / manager.goalKills;
 		} else if(manager.selectedMode == ChallengeManager.LevelMode.Survival || manager.selectedMode == ChallengeManager.LevelMode.PortalTouch || manager.selectedMode == ChallengeManager.LevelMode.BodyGuard){
 			// The fraction of time remaining; the bar shrinks as time runs out.
-			float k = manager.remainingTime / manager.goalTime;
-			slider.value = k;
+			slider.value = manager.remainingTime / manager.goalTime;
 		}
 		
 	}

@@ -42,7 +42,7 @@ public class flameScript : MonoBehaviour {
 		
 		// A steady spin of about 229 degrees (4 radians) a second.
 		transform.Rotate(0f, 0f, horiranDom * 229f * Time.deltaTime);
-		Vector2 startPosition =  (Vector2)transform.position;
+		Vector2 startPosition =  transform.position;
 		// A platform within 1 unit ahead freezes the flame in place. It stays alive and keeps its
 		// damage trigger.
 		RaycastHit2D hit = Physics2D.Raycast(startPosition, Vector2.right * -direction , 1, platformMask);

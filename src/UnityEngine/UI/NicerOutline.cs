@@ -103,7 +103,7 @@ namespace UnityEngine.UI
 				{
 					// Scales the effect alpha by the vertex alpha: 128 with vertex alpha 128 gives
 					// 64.
-					color2.a = (byte)((int)color2.a * verts[i].color.a / 255);
+					color2.a = (byte)(color2.a * verts[i].color.a / 255);
 				}
 				uIVertex.color = color2;
 				verts[i] = uIVertex;
