@@ -15,7 +15,7 @@ public class MantisBulletScript : MonoBehaviour
 
 	void destroyBullet ()
 	{
-		ObjectPoolExtensions.Recycle (gameObject);
+		gameObject.Recycle ();
 	}
 
 	// Update is called once per frame

@@ -120,9 +120,9 @@ public class MantisScript : MonoBehaviour
 		}
 
 		//cria um pool objectos para disparar as balas
-		ObjectPoolExtensions.CreatePool (mantisBullets, 16);
+		mantisBullets.CreatePool (16);
 
-		ObjectPoolExtensions.CreatePool (attackParticles, 10);
+		attackParticles.CreatePool (10);
 
 		shake = GetComponent<ScreenShake> ();
 
@@ -225,7 +225,7 @@ public class MantisScript : MonoBehaviour
 				float velY = Mathf.Sin ((angle * i + initialBulletAngle) * Mathf.PI / 180) * bulletsVelocity;
 
 				//Instancia o tiro exatamente na mesma posição do Boss
-				GameObject bullet = ObjectPoolExtensions.Spawn (mantisBullets, ProjectileEmissionPoint.transform.position);
+				GameObject bullet = mantisBullets.Spawn (ProjectileEmissionPoint.transform.position);
 
 				//Valor para movimentar o tiro num certo angulo
 				bullet.GetComponent<MantisBulletScript> ().setVelocity (velX, velY);

@@ -4,7 +4,7 @@ public class ParticleScript : MonoBehaviour {
 	public GameObject particles;
 
 	void Awake () {
-		ObjectPoolExtensions.CreatePool(particles, 10);	
+		particles.CreatePool(10);	
 	}
 
 	/// <summary>
@@ -16,7 +16,7 @@ public class ParticleScript : MonoBehaviour {
 	}
 
 	private void SpawnParticle(){
-		ObjectPoolExtensions.Spawn(particles,transform.position + new Vector3(0,Random.Range(-3f,3f),0),Quaternion.Euler(transform.rotation.eulerAngles + Vector3.forward * Random.Range(-180,180)));
+		particles.Spawn(transform.position + new Vector3(0,Random.Range(-3f,3f),0),Quaternion.Euler(transform.rotation.eulerAngles + Vector3.forward * Random.Range(-180,180)));
 	}
 
 }

@@ -59,9 +59,9 @@ public class QueenBeeScript : MonoBehaviour
 		direction.y = -1;
 
 		//cria um pool objetos para drop e sting
-		ObjectPoolExtensions.CreatePool (drop, 5);
+		drop.CreatePool (5);
 		// Five of each projectile are pooled for the drop and sting attacks.
-		ObjectPoolExtensions.CreatePool (sting, 5);
+		sting.CreatePool (5);
 
 		//Inverte o eixo X do boss para ele olhar para a cena certa
 		transform.localScale = new Vector3 (direction.x, transform.localScale.y, transform.localScale
@@ -165,7 +165,7 @@ public class QueenBeeScript : MonoBehaviour
 	//@return
 	void dropAttack ()
 	{
-		ObjectPoolExtensions.Spawn (drop, transform.position);
+		drop.Spawn (transform.position);
 	}
 
 	//Comportamento de descer
@@ -230,7 +230,7 @@ public class QueenBeeScript : MonoBehaviour
 	//@return
 	void stingAttack ()
 	{
-		ObjectPoolExtensions.Spawn (sting, transform.position);
+		sting.Spawn (transform.position);
 	}
 
 	//Callback ao entrar em trigger com o personagem principal

@@ -46,9 +46,9 @@ public class Shoot : MonoBehaviour {
 		
 		// Each weapon instance creates its pools on Awake, sized by poolSize. The casing pool is
 		// created only when a casing prefab is set.
-		ObjectPoolExtensions.CreatePool(bullet, poolSize);
+		bullet.CreatePool(poolSize);
 		if( casing != null){
-			ObjectPoolExtensions.CreatePool(casing, poolSize);			
+			casing.CreatePool(poolSize);			
 		}
 		
 		audioManager = AudioManager.instance;
@@ -189,15 +189,15 @@ public class Shoot : MonoBehaviour {
 				// A child object, when present, is the muzzle point and replaces the computed
 				// position.
 				if(transform.childCount > 0){
-					ObjectPoolExtensions.Spawn(bullet, transform.GetChild(0).transform.position, transform.rotation);
+					bullet.Spawn(transform.GetChild(0).transform.position, transform.rotation);
 				}else{
-					ObjectPoolExtensions.Spawn(bullet, spawnPosition, transform.rotation);
+					bullet.Spawn(spawnPosition, transform.rotation);
 				}
 
 			}
 
 			if(casing != null){
-				GameObject casingSpent = ObjectPoolExtensions.Spawn(casing, transform.position, transform.rotation);
+				GameObject casingSpent = casing.Spawn(transform.position, transform.rotation);
 				casingSpent.GetComponent<WeaponCasingThrow>().SetDirection((int)transform.parent.localScale.x);
 			}
 

@@ -29,7 +29,7 @@ public class SporeScript : MonoBehaviour {
 
 		GetComponent<ScreenShake>().setCameraShake();
 
-		ObjectPoolExtensions.Recycle(this.gameObject);
+		gameObject.Recycle();
 
 		// Drops the pending timed killIt so it cannot fire after reuse; OnEnable schedules a fresh
 		// one.

@@ -26,7 +26,7 @@ public class WeaponSpawner : MonoBehaviour {
 			GetComponent<SpriteRenderer>().enabled = false;
 		}
 
-		ObjectPoolExtensions.CreatePool(explosion,2);
+		explosion.CreatePool(2);
 		prefabsInUse = new List<GameObject>();
 		manager = GameObject.FindGameObjectWithTag("Map").GetComponent<ChallengeManager>();
 		map = manager.transform.FindChild("Tilemap").GetComponent<TileMap>();
@@ -212,11 +212,11 @@ public class WeaponSpawner : MonoBehaviour {
 		// Spawn points are in tile units. Point (3,5) with 16×16 tiles lands at (48,80).
 		Vector3 spawnPoint = new Vector3(point.x*map.TileWidth,point.y*map.TileHeight,0f);
 
-		GameObject temp1 = ObjectPoolExtensions.Spawn(capsule,spawnPoint);
+		GameObject temp1 = capsule.Spawn(spawnPoint);
 		temp1.GetComponent<WeaponPickup>().weaponPrefab = prefabsInUse[temp];
 
 		if(explosion != null){
-			ObjectPoolExtensions.Spawn(explosion,spawnPoint,transform.rotation);
+			explosion.Spawn(spawnPoint,transform.rotation);
 		}
 	}
 	}
