@@ -15,9 +15,9 @@ public class FleaScript : MonoBehaviour {
 	private void OnEnable()
 	{
 		// Random sign: values above 32768 give 1, the rest -1, so -1 is slightly more likely.
-		int aux = Random.Range (0, 65535) - 32768;
-		aux = (aux > 0) ? (1) : (-1);
-		direction = aux;
+		int randomValue = Random.Range (0, 65535) - 32768;
+		randomValue = (randomValue > 0) ? (1) : (-1);
+		direction = randomValue;
 		transform.localScale =new Vector3 (direction, transform.localScale.y, transform.localScale.z);
 	}
 

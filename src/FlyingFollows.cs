@@ -38,9 +38,9 @@ public class FlyingFollows : MonoBehaviour {
     direction.x = 1;
     direction.y = -1;
 
-    int aux = Random.Range(0, 65535) - 32768;
-    aux = (aux > 0) ? (1) : (-1);
-    direction.x = aux;
+    int randomValue = Random.Range(0, 65535) - 32768;
+    randomValue = (randomValue > 0) ? (1) : (-1);
+    direction.x = randomValue;
     transform.localScale = new Vector3(direction.x, transform.localScale.y, transform.localScale.z);
 
     controller.onControllerCollidedEvent += onControllerCollider;
@@ -55,11 +55,11 @@ public class FlyingFollows : MonoBehaviour {
   {
     if (player != null && player.gameObject) {
       //look for player
-      int num = Physics2D.LinecastNonAlloc(this.transform.position, player.transform.position, hits);
-      if (num > 0)
+      int hitCount = Physics2D.LinecastNonAlloc(this.transform.position, player.transform.position, hits);
+      if (hitCount > 0)
       {
-        Debug.LogWarning("the collider name is " + hits[num - 1].collider.name);
-        if (hits[num - 1].collider.CompareTag("Player"))
+        Debug.LogWarning("the collider name is " + hits[hitCount - 1].collider.name);
+        if (hits[hitCount - 1].collider.CompareTag("Player"))
         {
           if (!isWatchingPlayer)
           {

@@ -24,10 +24,10 @@ public class LittleSpore : MonoBehaviour {
 	/// Target is captured once at spawn; the spore does not track later player movement.
 	/// </summary>
 	void OnEnable () {
-    GameObject d = GameObject.FindGameObjectWithTag("Player");
-    if (d != null)
+    GameObject player = GameObject.FindGameObjectWithTag("Player");
+    if (player != null)
     {
-      dest = d.transform.position;
+      dest = player.transform.position;
       Debug.Log(xAlignmentSpeed);
     }
     // Reset here because pooled spores are re-enabled rather than recreated.

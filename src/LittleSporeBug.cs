@@ -38,9 +38,9 @@ public class LittleSporeBug : MonoBehaviour {
 
   void OnEnable()
   {
-    int aux = Random.Range(0, 65535) - 32768;
-    aux = (aux > 0) ? (1) : (-1);
-    direction = aux;
+    int randomValue = Random.Range(0, 65535) - 32768;
+    randomValue = (randomValue > 0) ? (1) : (-1);
+    direction = randomValue;
     transform.localScale = new Vector3(direction, transform.localScale.y, transform.localScale.z);
 
     // Walk and attack alternate each stateInterval; each phase starts the next and ends.

@@ -294,21 +294,21 @@ public class SporeBugScript : MonoBehaviour {
 		// Health ratio bands 0.8, 0.6 and 0.3 each apply once, scaling attackingTime by lifeFactor
 		// and speed by 1.2 (10 → 12 → 14.4 → 17.28). A hit that jumps past a whole band never
 		// applies that band.
-		float pos = life.lifePoints / totalLife;
+		float lifeRatio = life.lifePoints / totalLife;
 
-		if(pos <= 0.8 && pos > 0.6 && !first) {
+		if(lifeRatio <= 0.8 && lifeRatio > 0.6 && !first) {
 			attackingTime *= lifeFactor;
 			translationSpeed *= 1.2f;
 			first = true;
 		}
 
-		if(pos <= 0.6 && pos > 0.3 && !half) {
+		if(lifeRatio <= 0.6 && lifeRatio > 0.3 && !half) {
 			attackingTime *= lifeFactor;
 			translationSpeed *= 1.2f;
 			half = true;
 		}
 
-		if(pos <= 0.3 && !quarter) {
+		if(lifeRatio <= 0.3 && !quarter) {
 			attackingTime *= lifeFactor;
 			translationSpeed *= 1.2f;
 			quarter = true;

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class SupportHightlighter : MonoBehaviour {
 
-    private Button canvas;
+    private Button button;
 
     public Color normal;
 
@@ -13,15 +13,15 @@ public class SupportHightlighter : MonoBehaviour {
     // Use this for initialization
     void Start()
     {
-        canvas = GetComponent<Button>();
+        button = GetComponent<Button>();
 
 
-        ColorBlock cb = canvas.colors;
+        ColorBlock cb = button.colors;
 
         // So SwitchColor's first comparison matches.
         cb.normalColor = normal;
 
-        canvas.colors = cb;
+        button.colors = cb;
 
         // Flips every repetitionSpeed seconds, first after one interval; e.g. 0.5 changes colour
         // twice a second.
@@ -31,21 +31,21 @@ public class SupportHightlighter : MonoBehaviour {
     void SwitchColor()
     {
         // A normalColor matching neither colour stops the blinking.
-        if (canvas.colors.normalColor == normal)
+        if (button.colors.normalColor == normal)
         {
-            ColorBlock cb = canvas.colors;
+            ColorBlock cb = button.colors;
 
             cb.normalColor = selected;
 
-            canvas.colors = cb;
+            button.colors = cb;
         }
-        else if (canvas.colors.normalColor == selected)
+        else if (button.colors.normalColor == selected)
         {
-            ColorBlock cb = canvas.colors;
+            ColorBlock cb = button.colors;
 
             cb.normalColor = normal;
 
-            canvas.colors = cb;
+            button.colors = cb;
         }
     }
 }

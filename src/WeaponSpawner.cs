@@ -191,9 +191,9 @@ public class WeaponSpawner : MonoBehaviour {
 	
 	void chooseWeaponToSpawn () {
 		// Rerolls while the pick equals the last spawned weapon and the pool holds another weapon.
-		int temp = UnityEngine.Random.Range(0,prefabsInUse.Count);
+		int index = UnityEngine.Random.Range(0,prefabsInUse.Count);
 
-		if(prefabsInUse[temp] == manager.lastSpawnedWeapon && prefabsInUse.Exists(p => p != manager.lastSpawnedWeapon)){
+		if(prefabsInUse[index] == manager.lastSpawnedWeapon && prefabsInUse.Exists(p => p != manager.lastSpawnedWeapon)){
 			chooseWeaponToSpawn();
 		}else{
 		
@@ -212,8 +212,8 @@ public class WeaponSpawner : MonoBehaviour {
 		// Spawn points are in tile units. Point (3,5) with 16×16 tiles lands at (48,80).
 		Vector3 spawnPoint = new Vector3(point.x*map.TileWidth,point.y*map.TileHeight,0f);
 
-		GameObject temp1 = capsule.Spawn(spawnPoint);
-		temp1.GetComponent<WeaponPickup>().weaponPrefab = prefabsInUse[temp];
+		GameObject spawnedCapsule = capsule.Spawn(spawnPoint);
+		spawnedCapsule.GetComponent<WeaponPickup>().weaponPrefab = prefabsInUse[index];
 
 		if(explosion != null){
 			explosion.Spawn(spawnPoint,transform.rotation);

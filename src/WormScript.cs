@@ -34,11 +34,11 @@ public class WormScript : MonoBehaviour {
 
 		// The int range excludes 65535, giving -32768..32766, so the result is negative 32768
 		// times in 65535. Only the sign is kept, as direction.
-		int guy = Random.Range(0,65535) - 32768;
+		int randomValue = Random.Range(0,65535) - 32768;
 
-		guy = (guy < 0) ? -1 : 1;
+		randomValue = (randomValue < 0) ? -1 : 1;
 
-		direction = guy;
+		direction = randomValue;
 		
 		transform.localScale = new Vector3(direction,transform.localScale.y, transform.localScale.z);
 		

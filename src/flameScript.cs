@@ -9,7 +9,7 @@ public class flameScript : MonoBehaviour {
 	public Vector2 verticalRandomness;
 	
 	private float randomV; 
-	private int horiranDom; 
+	private int spinDirection; 
 	private bool shouldMove; 
 	private ChallengeManager manager;
 
@@ -21,7 +21,7 @@ public class flameScript : MonoBehaviour {
 		transform.localScale = new Vector3(direction, transform.localScale.y , transform.localScale.z);
 		randomV = Random.Range(verticalRandomness.x, verticalRandomness.y)  ;
 		// The int overload excludes the upper bound, so this yields -1 or 0.
-		horiranDom = Random.Range(-1 , 1); 
+		spinDirection = Random.Range(-1 , 1); 
 		
 		shouldMove = true;
 	}
@@ -41,7 +41,7 @@ public class flameScript : MonoBehaviour {
 		}
 		
 		// A steady spin of about 229 degrees (4 radians) a second.
-		transform.Rotate(0f, 0f, horiranDom * 229f * Time.deltaTime);
+		transform.Rotate(0f, 0f, spinDirection * 229f * Time.deltaTime);
 		Vector2 startPosition =  transform.position;
 		// A platform within 1 unit ahead freezes the flame in place. It stays alive and keeps its
 		// damage trigger.

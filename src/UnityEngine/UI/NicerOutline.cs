@@ -85,28 +85,28 @@ namespace UnityEngine.UI
 		protected void ApplyShadow(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
 		{
 			// Reserving twice the count avoids repeated growth while appending.
-			int num = verts.Count * 2;
-			if (verts.Capacity < num)
+			int neededCapacity = verts.Count * 2;
+			if (verts.Capacity < neededCapacity)
 			{
-				verts.Capacity = num;
+				verts.Capacity = neededCapacity;
 			}
 			for (int i = start; i < end; i++)
 			{
-				UIVertex uIVertex = verts[i];
-				verts.Add(uIVertex);
-				Vector3 position = uIVertex.position;
+				UIVertex vertex = verts[i];
+				verts.Add(vertex);
+				Vector3 position = vertex.position;
 				position.x += x;
 				position.y += y;
-				uIVertex.position = position;
-				Color32 color2 = color;
+				vertex.position = position;
+				Color32 newColor = color;
 				if (this.m_UseGraphicAlpha)
 				{
 					// Scales the effect alpha by the vertex alpha: 128 with vertex alpha 128 gives
 					// 64.
-					color2.a = (byte)(color2.a * verts[i].color.a / 255);
+					newColor.a = (byte)(newColor.a * verts[i].color.a / 255);
 				}
-				uIVertex.color = color2;
-				verts[i] = uIVertex;
+				vertex.color = newColor;
+				verts[i] = vertex;
 			}
 		}
 
@@ -123,10 +123,10 @@ namespace UnityEngine.UI
 				vertexHelper.GetUIVertexStream(list);
 			}
 			this.ModifyVertices(list);
-			using (VertexHelper vertexHelper2 = new VertexHelper())
+			using (VertexHelper vertexHelper = new VertexHelper())
 			{
-				vertexHelper2.AddUIVertexTriangleStream(list);
-				vertexHelper2.FillMesh(mesh);
+				vertexHelper.AddUIVertexTriangleStream(list);
+				vertexHelper.FillMesh(mesh);
 			}
 		}
 
@@ -136,13 +136,13 @@ namespace UnityEngine.UI
 			{
 				return;
 			}
-			var s = GetComponent<Text>();
+			var text = GetComponent<Text>();
 			float distanceScale = 1;
-			if (s && s.resizeTextForBestFit)
+			if (text && text.resizeTextForBestFit)
 			{
 				// With best fit the offset scales with the font size actually used: size 30 with
 				// max 61 halves it.
-				distanceScale = (float) s.cachedTextGenerator.fontSizeUsedForBestFit / (s.resizeTextMaxSize - 1);
+				distanceScale = (float) text.cachedTextGenerator.fontSizeUsedForBestFit / (text.resizeTextMaxSize - 1);
 			}
 			float x = effectDistance.x * distanceScale;
 			float y = effectDistance.y * distanceScale;
