@@ -11,7 +11,7 @@ public class EMSelected : MonoBehaviour
     void OnEnable()
     {
         //check if there are any control devices connected at game start
-        if (global::InControl.InputManager.Devices.Count > 0)
+        if (InControl.InputManager.Devices.Count > 0)
         {
 
             //change the first toggle group selected

@@ -3,10 +3,6 @@ using SmartLocalization;
 
 public class InitialLoadingScreen : MonoBehaviour {
 
-	public InitialLoadingScreen()
-	{
-	}
-
 	/// <summary>
 	/// Loads the main menu scene directly.
 	/// </summary>

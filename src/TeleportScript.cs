@@ -60,7 +60,7 @@ public class TeleportScript : MonoBehaviour {
 				_animator.Play(Animator.StringToHash("PortalTeleporting"));
 				
 				if(teleport != null) {
-					GameObject s = teleport.Spawn(g.transform.position);
+					teleport.Spawn(g.transform.position);
 				}
 			} else {
 				GameObject g = destination[Random.Range(0,destination.Count)];
@@ -70,7 +70,7 @@ public class TeleportScript : MonoBehaviour {
 				info.gameObject.transform.position = g.transform.position;  	
 
 				if(teleport != null) {
-					GameObject s = teleport.Spawn(g.transform.position);
+					teleport.Spawn(g.transform.position);
 				}
 			}	
 		}
@@ -89,7 +89,7 @@ public class TeleportScript : MonoBehaviour {
 			info.gameObject.transform.position = g.transform.position;  	
 			_animator.Play(Animator.StringToHash("PortalTeleporting"));
 			if(teleport != null) {
-				GameObject s = teleport.Spawn(g.transform.position);
+				teleport.Spawn(g.transform.position);
 			}
 		}
 	}

@@ -79,8 +79,6 @@ public class WeaponHandler : MonoBehaviour {
 		AudioManager.instance.PlaySound(sound);
 
 		sprite = GetComponent<SpriteRenderer>().sprite;
-		
-		sprite = GetComponent<SpriteRenderer>().sprite;
 		Vector2 spawnPosition = new Vector2(transform.position.x+sprite.bounds.size.x*0.6f*transform.localScale.x*-1,transform.position.y-sprite.bounds.size.y/4);	
 
 		weapon.GetComponent<SpriteRenderer>().transform.localScale = transform.localScale;
