@@ -13,12 +13,12 @@ public class MegamanParticles : MonoBehaviour {	// this script is based in the G
 	}
 	
 	/// <summary>
-	/// Death burst: eight particles 45 degrees apart; 0.0174532925 converts degrees to radians.
+	/// Death burst: eight particles 45 degrees apart.
 	/// </summary>
 	public void GenerateParticles() {
 		Instantiate (initialParticle, transform.position, transform.rotation);
 		for(int i = 0; i < 360; i=i+45){
-			Vector2 dir = new Vector2(Mathf.Cos(0.0174532925f * i),Mathf.Sin( 0.0174532925f * i));
+			Vector2 dir = new Vector2(Mathf.Cos(Mathf.Deg2Rad * i),Mathf.Sin( Mathf.Deg2Rad * i));
 			GameObject particleInstance = Instantiate(particleType, transform.position, transform.rotation) as GameObject;
 			particleInstance.GetComponent<ParticleDeathScript>().SetDirection(dir);
 		}

@@ -17,7 +17,7 @@ public class ParticleInitialScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		initialScale = transform.localScale;
-		transform.position = new Vector2 (radius * Mathf.Cos(initialPosition * 0.0174532925f) + centerPos.x, radius * Mathf.Sin (initialPosition * 0.0174532925f) + centerPos.y);
+		transform.position = new Vector2 (radius * Mathf.Cos(initialPosition * Mathf.Deg2Rad) + centerPos.x, radius * Mathf.Sin (initialPosition * Mathf.Deg2Rad) + centerPos.y);
 		manager = GameObject.FindGameObjectWithTag ("Map").GetComponent<ChallengeManager> ();
 		Invoke ("KillIt", ttl);
 	}
@@ -27,7 +27,7 @@ public class ParticleInitialScript : MonoBehaviour {
 		// rate.
 		initialPosition -= maxMovement;
 		radius -= radiusDecayValue;
-		transform.position = new Vector2 (radius * Mathf.Cos(initialPosition * 0.0174532925f) + centerPos.x, radius * Mathf.Sin (initialPosition * 0.0174532925f) + centerPos.y);
+		transform.position = new Vector2 (radius * Mathf.Cos(initialPosition * Mathf.Deg2Rad) + centerPos.x, radius * Mathf.Sin (initialPosition * Mathf.Deg2Rad) + centerPos.y);
 		transform.localScale = transform.localScale == initialScale ? Vector3.zero : initialScale;
 		// Overrides the toggle above; scale pulses between zero and initialScale ten times per
 		// second of game time.

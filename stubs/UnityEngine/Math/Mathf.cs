@@ -4,6 +4,7 @@ using System;
 namespace UnityEngine {
 	public static class Mathf {
 		public const float PI = 3.14159274f;
+		public const float Deg2Rad = PI * 2f / 360f;
 
 		public static float Abs(float f) => Math.Abs(f);
 		public static int Abs(int v) => Math.Abs(v);
