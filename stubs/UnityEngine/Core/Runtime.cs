@@ -45,14 +45,14 @@ namespace UnityEngine {
 		internal static Messages MessagesOf(Type t) {
 			if (!msgCache.TryGetValue(t, out var m)) {
 				m = new Messages {
-					Awake = Find0(t, "Awake"), OnEnable = Find0(t, "OnEnable"), Start = Find0(t, "Start"), Update = Find0(t, "Update"),
-					FixedUpdate = Find0(t, "FixedUpdate"), LateUpdate = Find0(t, "LateUpdate"), OnDisable = Find0(t, "OnDisable"), OnDestroy = Find0(t, "OnDestroy")
+					Awake = FindParameterless(t, "Awake"), OnEnable = FindParameterless(t, "OnEnable"), Start = FindParameterless(t, "Start"), Update = FindParameterless(t, "Update"),
+					FixedUpdate = FindParameterless(t, "FixedUpdate"), LateUpdate = FindParameterless(t, "LateUpdate"), OnDisable = FindParameterless(t, "OnDisable"), OnDestroy = FindParameterless(t, "OnDestroy")
 				};
 				msgCache[t] = m;
 			}
 			return m;
 		}
-		static MethodInfo Find0(Type t, string name) {
+		static MethodInfo FindParameterless(Type t, string name) {
 			foreach (MethodInfo m in Methods(t, name)) if (m.GetParameters().Length == 0) return m;
 			return null;
 		}
@@ -67,13 +67,13 @@ namespace UnityEngine {
 			return methodCache[(t, name)] = list.ToArray();
 		}
 		internal static MethodInfo FindMethod(Type t, string name, object arg) {
-			MethodInfo none = null;
+			MethodInfo parameterless = null;
 			foreach (MethodInfo m in Methods(t, name)) {
 				var ps = m.GetParameters();
-				if (ps.Length == 0) none ??= m;
+				if (ps.Length == 0) parameterless ??= m;
 				else if (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg)) return m;
 			}
-			return none;
+			return parameterless;
 		}
 
 		internal static object Call(Component c, MethodInfo m, object arg = null) {

@@ -39,9 +39,9 @@ namespace UnityEngine {
 
 		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
-		public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
+		public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
 		public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-		static byte B(float v) => (byte)Math.Round(Mathf.Clamp01(v) * 255f);
+		static byte ToByte(float v) => (byte)Math.Round(Mathf.Clamp01(v) * 255f);
 		public override string ToString() => string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a);
 	}
 

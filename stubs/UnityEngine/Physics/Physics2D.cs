@@ -136,11 +136,11 @@ namespace UnityEngine {
 			var entered = now.Where(p => !triggers.Contains(p)).ToList();
 			var exited = triggers.Where(p => !now.Contains(p)).ToList();
 			triggers = now;
-			foreach (var (a, b) in exited) Send2("OnTriggerExit2D", a, b);
-			foreach (var (a, b) in entered) Send2("OnTriggerEnter2D", a, b);
+			foreach (var (a, b) in exited) SendBoth("OnTriggerExit2D", a, b);
+			foreach (var (a, b) in entered) SendBoth("OnTriggerEnter2D", a, b);
 		}
 
-		static void Send2(string message, Collider2D a, Collider2D b) {
+		static void SendBoth(string message, Collider2D a, Collider2D b) {
 			if (a != null && b != null) a.gameObject.SendMessage(message, b, SendMessageOptions.DontRequireReceiver);
 			if (a != null && b != null) b.gameObject.SendMessage(message, a, SendMessageOptions.DontRequireReceiver);
 		}
